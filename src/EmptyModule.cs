@@ -1,0 +1,7 @@
+using UnityEngine;
+
+[CreateAssetMenu(fileName = "EmptyModule", menuName = "Mode/EmptyModule" , order=1)]
+public class EmptyModule : ModulePrototype
+{
+    
+}
