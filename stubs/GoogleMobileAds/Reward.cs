@@ -1,0 +1,9 @@
+// Stand-in for Google Mobile Ads' Reward (GoogleMobileAds.Api): what a watched rewarded video grants.
+using System;
+
+namespace GoogleMobileAds.Api {
+  public class Reward : EventArgs {
+    public string Type { get; set; }
+    public double Amount { get; set; }
+  }
+}

@@ -1,0 +1,267 @@
+// Stand-in for UnityEngine.AI.NavMeshAgent (Unity engine): a walker that moves its object straight along the corners of
+// its path at `speed` (scaled time, in its own Update), stops `stoppingDistance` short of the end, turns to face where
+// it walks, and re-plans when the carved obstacles change. Deactivating or disabling it drops its path; enabling it
+// again places it where its transform is.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine.AI {
+  public class NavMeshAgent : Behaviour {
+    [SerializeField] private float m_Speed = 3.5f;
+    [SerializeField] private float m_AngularSpeed = 120f;
+    [SerializeField] private float m_Acceleration = 8f;
+    [SerializeField] private float m_StoppingDistance;
+    [SerializeField] private bool m_AutoBraking = true;
+    [SerializeField] private bool m_AutoRepath = true;
+    [SerializeField] private bool m_AutoTraverseOffMeshLink = true;
+    [SerializeField] private float m_Radius = 0.5f;
+    [SerializeField] private float m_Height = 2f;
+    [SerializeField] private float m_BaseOffset;
+    [SerializeField] private int m_AvoidancePriority = 50;
+    [SerializeField] private int m_WalkableMask = -1;
+
+    private bool m_UpdatePosition = true;
+    private bool m_UpdateRotation = true;
+
+    // Runtime state: the corners still ahead (null: no path), the corner walked to next, the target.
+    private Vector3[] corners;
+    private int next;
+    private NavMeshPathStatus status = NavMeshPathStatus.PathInvalid;
+    private Vector3 target;
+    private bool hasTarget;
+    private bool stopped;
+    private Vector3 m_Velocity;
+    private Vector3 simulatedPosition;
+    private int pathVersion;
+
+    public float speed { get { return m_Speed; } set { m_Speed = value; } }
+    public float angularSpeed { get { return m_AngularSpeed; } set { m_AngularSpeed = value; } }
+    public float acceleration { get { return m_Acceleration; } set { m_Acceleration = value; } }
+    public float stoppingDistance { get { return m_StoppingDistance; } set { m_StoppingDistance = value; } }
+    public bool autoBraking { get { return m_AutoBraking; } set { m_AutoBraking = value; } }
+    public bool autoRepath { get { return m_AutoRepath; } set { m_AutoRepath = value; } }
+    public bool autoTraverseOffMeshLink { get { return m_AutoTraverseOffMeshLink; } set { m_AutoTraverseOffMeshLink = value; } }
+    public float radius { get { return m_Radius; } set { m_Radius = value; } }
+    public float height { get { return m_Height; } set { m_Height = value; } }
+    public float baseOffset { get { return m_BaseOffset; } set { m_BaseOffset = value; } }
+    public int avoidancePriority { get { return m_AvoidancePriority; } set { m_AvoidancePriority = value; } }
+    public int areaMask { get { return m_WalkableMask; } set { m_WalkableMask = value; } }
+
+    /// <summary>Whether the agent moves its transform (otherwise only nextPosition moves).</summary>
+    public bool updatePosition { get { return m_UpdatePosition; } set { m_UpdatePosition = value; } }
+    /// <summary>Whether the agent turns its transform to face where it walks.</summary>
+    public bool updateRotation { get { return m_UpdateRotation; } set { m_UpdateRotation = value; } }
+
+    public bool isStopped {
+      get { return stopped; }
+      set { stopped = value; }
+    }
+
+    public bool isOnNavMesh { get { return isActiveAndEnabled; } }
+    /// <summary>Paths are computed at once, so none is ever pending.</summary>
+    public bool pathPending { get { return false; } }
+    public bool hasPath { get { return corners != null; } }
+    public NavMeshPathStatus pathStatus { get { return status; } }
+
+    /// <summary>There are no off-mesh links here.</summary>
+    public bool isOnOffMeshLink { get { return false; } }
+    public OffMeshLinkData currentOffMeshLinkData { get { return new OffMeshLinkData(); } }
+    public OffMeshLinkData nextOffMeshLinkData { get { return new OffMeshLinkData(); } }
+    /// <summary>Ends the current off-mesh link; with none being crossed there is nothing to end.</summary>
+    public void CompleteOffMeshLink() {
+    }
+
+    public Vector3 velocity {
+      get { return m_Velocity; }
+      set { m_Velocity = value; }
+    }
+
+    public Vector3 desiredVelocity {
+      get {
+        if (corners == null || stopped) return Vector3.zero;
+        Vector3 d = steeringTarget - Position;
+        return d.sqrMagnitude > 1e-10f ? d.normalized * m_Speed : Vector3.zero;
+      }
+    }
+
+    /// <summary>The corner walked towards now.</summary>
+    public Vector3 steeringTarget {
+      get { return corners != null && next < corners.Length ? corners[next] : Position; }
+    }
+
+    /// <summary>The agent's simulated position; with updatePosition it is the transform's position.</summary>
+    public Vector3 nextPosition {
+      get { return Position; }
+      set {
+        simulatedPosition = value;
+        if (m_UpdatePosition) transform.position = value;
+      }
+    }
+
+    /// <summary>The target set last (the end of the path), or the agent's position when there is none.</summary>
+    public Vector3 destination {
+      get { return hasTarget ? target : Position; }
+      set { SetDestination(value); }
+    }
+
+    /// <summary>
+    /// Distance left along the path. Infinity while the path does not reach its target (partial), 0 without a path.
+    /// </summary>
+    public float remainingDistance {
+      get {
+        if (corners == null) return 0f;
+        if (status != NavMeshPathStatus.PathComplete) return float.PositiveInfinity;
+        return PathLength(Position);
+      }
+    }
+
+    /// <summary>A copy of the path ahead: the agent's position, then the corners still to reach.</summary>
+    public NavMeshPath path {
+      get {
+        NavMeshPath p = new NavMeshPath();
+        if (corners != null) {
+          List<Vector3> list = new List<Vector3> { Position };
+          for (int i = next; i < corners.Length; i++) list.Add(corners[i]);
+          p.Set(list.ToArray(), status);
+        }
+        return p;
+      }
+      set { SetPath(value); }
+    }
+
+    public bool SetDestination(Vector3 target) {
+      if (!isActiveAndEnabled) {
+        Debug.LogError("\"SetDestination\" can only be called on an active agent that has been placed on a NavMesh.");
+        return false;
+      }
+      this.target = target;
+      hasTarget = true;
+      Replan();
+      return true;
+    }
+
+    /// <summary>Follows the given path (its first corner is where it starts).</summary>
+    public bool SetPath(NavMeshPath path) {
+      if (!isActiveAndEnabled) {
+        Debug.LogError("\"SetPath\" can only be called on an active agent that has been placed on a NavMesh.");
+        return false;
+      }
+      Vector3[] c = path != null ? path.corners : new Vector3[0];
+      if (c.Length == 0 || path.status == NavMeshPathStatus.PathInvalid) {
+        ResetPath();
+        return false;
+      }
+      target = c[c.Length - 1];
+      hasTarget = true;
+      Follow(c, path.status);
+      return true;
+    }
+
+    /// <summary>Computes a path from the agent to the target without following it.</summary>
+    public bool CalculatePath(Vector3 targetPosition, NavMeshPath path) {
+      if (!isActiveAndEnabled) {
+        Debug.LogError("\"CalculatePath\" can only be called on an active agent that has been placed on a NavMesh.");
+        return false;
+      }
+      NavMesh.CalculatePath(Position, targetPosition, m_WalkableMask, path);
+      return path.status != NavMeshPathStatus.PathInvalid;
+    }
+
+    public void ResetPath() {
+      corners = null;
+      hasTarget = false;
+      m_Velocity = Vector3.zero;
+    }
+
+    /// <summary>Moves the agent to the position at once, dropping its path.</summary>
+    public bool Warp(Vector3 newPosition) {
+      simulatedPosition = newPosition;
+      transform.position = newPosition;
+      ResetPath();
+      return true;
+    }
+
+    public void Move(Vector3 offset) {
+      nextPosition = Position + offset;
+    }
+
+    Vector3 Position {
+      get { return m_UpdatePosition ? transform.position : simulatedPosition; }
+    }
+
+    void Replan() {
+      NavMeshPath p = new NavMeshPath();
+      NavMesh.CalculatePath(Position, target, m_WalkableMask, p);
+      Follow(p.corners, p.status);
+    }
+
+    void Follow(Vector3[] c, NavMeshPathStatus pathStatus) {
+      status = pathStatus;
+      pathVersion = NavMesh.Version;
+      corners = c.Length > 0 ? c : null;
+      next = Math.Min(1, c.Length);
+      m_Velocity = Vector3.zero;
+    }
+
+    float PathLength(Vector3 from) {
+      float length = 0f;
+      Vector3 previous = from;
+      for (int i = next; i < corners.Length; i++) {
+        length += (corners[i] - previous).magnitude;
+        previous = corners[i];
+      }
+      return length;
+    }
+
+    void OnEnable() {
+      simulatedPosition = transform.position;
+    }
+
+    void OnDisable() {
+      ResetPath();
+      stopped = false;
+    }
+
+    void Update() {
+      if (corners == null || stopped) {
+        m_Velocity = Vector3.zero;
+        return;
+      }
+      if (m_AutoRepath && hasTarget && pathVersion != NavMesh.Version) {
+        Replan();
+        if (corners == null) return;
+      }
+      float dt = Time.deltaTime;
+      if (dt <= 0f) {
+        m_Velocity = Vector3.zero;
+        return;
+      }
+      Vector3 start = Position;
+      float remaining = PathLength(start);
+      float budget = Math.Min(m_Speed * dt, remaining - m_StoppingDistance);
+      Vector3 pos = start;
+      while (budget > 0f && next < corners.Length) {
+        Vector3 corner = corners[next];
+        float d = (corner - pos).magnitude;
+        if (d <= budget) {
+          pos = corner;
+          budget -= d;
+          next++;
+        } else {
+          pos += (corner - pos) / d * budget;
+          budget = 0f;
+        }
+      }
+      Vector3 moved = pos - start;
+      m_Velocity = moved / dt;
+      simulatedPosition = pos;
+      if (m_UpdatePosition) transform.position = pos;
+      Vector3 flat = new Vector3(moved.x, 0f, moved.z);
+      if (m_UpdateRotation && flat.sqrMagnitude > 1e-10f) transform.rotation = Quaternion.LookRotation(flat);
+      // Reaching the last corner ends the path.
+      if (next >= corners.Length) {
+        corners = null;
+      }
+    }
+  }
+}

@@ -1,0 +1,92 @@
+// Stand-in for UnityEngine.Material and UnityEngine.Shader (Unity engine): a material as a holder of its shader,
+// colour, texture, named colours/floats and keywords.
+using System;
+using System.Collections.Generic;
+
+namespace UnityEngine {
+  public class Shader : Object {
+    static readonly Dictionary<string, Shader> shaders = new Dictionary<string, Shader>();
+
+    static Shader() {
+      Engine.Resetting += () => shaders.Clear();
+    }
+
+    /// <summary>The shader of that name (one object per name).</summary>
+    public static Shader Find(string name) {
+      Shader s;
+      if (!shaders.TryGetValue(name, out s) || s == null) {
+        s = new Shader();
+        s.name = name;
+        shaders[name] = s;
+      }
+      return s;
+    }
+  }
+
+  public class Material : Object {
+    [SerializeField] private Shader m_Shader;
+    [SerializeField] private Texture m_MainTexture;
+    readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
+    readonly Dictionary<string, float> floats = new Dictionary<string, float>();
+    readonly HashSet<string> keywords = new HashSet<string>();
+
+    public Material(Shader shader) {
+      m_Shader = shader;
+      name = shader != null ? shader.name : "";
+      colors["_Color"] = Color.white;
+    }
+
+    /// <summary>A copy of another material (what Renderer.material makes).</summary>
+    public Material(Material source) {
+      name = source.name;
+      CopyPropertiesFromMaterial(source);
+    }
+
+    public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
+
+    public Color color {
+      get { return GetColor("_Color"); }
+      set { SetColor("_Color", value); }
+    }
+
+    public Texture mainTexture {
+      get { return m_MainTexture; }
+      set { m_MainTexture = value; }
+    }
+
+    public string[] shaderKeywords {
+      get { return new List<string>(keywords).ToArray(); }
+      set {
+        keywords.Clear();
+        if (value != null) foreach (string k in value) keywords.Add(k);
+      }
+    }
+
+    public void SetColor(string name, Color value) { colors[name] = value; }
+    public Color GetColor(string name) {
+      Color c;
+      return colors.TryGetValue(name, out c) ? c : new Color(0f, 0f, 0f, 0f);
+    }
+    public void SetFloat(string name, float value) { floats[name] = value; }
+    public float GetFloat(string name) {
+      float f;
+      return floats.TryGetValue(name, out f) ? f : 0f;
+    }
+    public bool HasProperty(string name) { return colors.ContainsKey(name) || floats.ContainsKey(name); }
+
+    public void EnableKeyword(string keyword) { keywords.Add(keyword); }
+    public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
+    public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
+
+    public void CopyPropertiesFromMaterial(Material source) {
+      m_Shader = source.m_Shader;
+      m_MainTexture = source.m_MainTexture;
+      colors.Clear();
+      foreach (KeyValuePair<string, Color> kv in source.colors) colors[kv.Key] = kv.Value;
+      floats.Clear();
+      foreach (KeyValuePair<string, float> kv in source.floats) floats[kv.Key] = kv.Value;
+      keywords.Clear();
+      foreach (string k in source.keywords) keywords.Add(k);
+    }
+  }
+}
