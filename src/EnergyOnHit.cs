@@ -64,7 +64,7 @@ public class EnergyOnHit : OnHitModule
         return delegate(TowerBase tB, ITarget t, float dmg, float ecModif) 
                 {
                     // Needs the target to be a UnitTarget with a UnitBase component.
-                    var epd = ((t as UnitTarget).gameObject.GetComponent<UnitBase>()).EnergyCollect;
+                    float epd = ((t as UnitTarget).gameObject.GetComponent<UnitBase>()).EnergyCollect;
                     // Energy per damage point is the unit's EnergyCollect spread over its max HP;
                     // dealing damage equal to the max HP yields EnergyCollect times
                     // actualEnergyIncrease.

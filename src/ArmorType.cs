@@ -1,0 +1,7 @@
+/// <summary>
+/// Armour of a unit, from its UnitStats.
+/// </summary>
+public enum ArmorType
+{
+  NORMAL
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Effects that EffectsVisualManager.ShowEffect can show.
+/// </summary>
+public enum EffectType
+{
+  AOEOnKill
+}

@@ -1,0 +1,7 @@
+/// <summary>
+/// Kind of a PathPoint.
+/// </summary>
+public enum PathPointType
+{
+  StandardWay
+}

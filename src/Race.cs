@@ -1,0 +1,7 @@
+/// <summary>
+/// Race of a Base object.
+/// </summary>
+public enum Race
+{
+  NONE
+}
