@@ -83,6 +83,8 @@ public class MainMenuController : MonoBehaviour
 
         // Sent last so the currency labels on the shown panel receive the current values.
         Messenger.Broadcast ("call_start_data", MessengerMode.DONT_REQUIRE_LISTENER);
+        // The save exists now, so later starts load it instead of starting clean.
+        PlayerPrefs.SetInt ("clear_start", 0);
 	}
 
 	private void ShowNewPanel(PANEL_TYPE type)
