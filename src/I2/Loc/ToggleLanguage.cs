@@ -17,6 +17,7 @@ namespace I2.Loc
             // An unknown current language gives 0. Otherwise the index wraps: the last of three
             // gives 0.
             if (idx < 0) idx = 0; else idx = (idx + 1) % languages.Count;
+            LocalizationManager.CurrentLanguage = languages[idx];
 
             Invoke("test", 3);
         }
