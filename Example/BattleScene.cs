@@ -14,7 +14,10 @@ public static class BattleScene
   const int UnitLayer = 9;
 
   static readonly Vector3 EntrancePos = new Vector3(0, 0, 40);
-  static readonly Vector3 ExitPos = new Vector3(8, 0, 40);
+  /// <summary>Units come out behind the entrance zone (the spawner zone makes them attackable on the way in);
+  /// carriers leave through it to the exit beyond, behind the black shield again.</summary>
+  static readonly Vector3 SpawnPos = new Vector3(0, 0, 45);
+  static readonly Vector3 ExitPos = new Vector3(0, 0, 48);
   static readonly Vector3 CorePos = Vector3.zero;
 
   static readonly string[] BasisNames = { "Arrows", "Laser", "Rocket", "Disruptor", "Gauss", "Mortar", "GaussPremium", "LaserPremium", "RocketPremium" };
@@ -47,6 +50,8 @@ public static class BattleScene
     Kit.Add<SphereCollider>(entrance, new { m_Radius = 3f, m_IsTrigger = true });
     Kit.Add<SpawnerUnitActivator>(entrance);
     SetTrigger(entrance);
+    GameObject spawn = Kit.Go("SpawnPoint", world);
+    spawn.transform.position = SpawnPos;
 
     GameObject exit = Kit.Go(Path.ExitName, world);
     exit.transform.position = ExitPos;
@@ -98,7 +103,7 @@ public static class BattleScene
     Kit.Add<UnitPoolSpawner>(Kit.Go("UnitPoolSpawner", managers), new
     {
       unitPrefab = unitPrefab,
-      spawnPoint = entrance.transform,
+      spawnPoint = spawn.transform,
       path = path,
       level = level
     });
@@ -278,7 +283,7 @@ public static class BattleScene
     unit.layer = UnitLayer;
     Kit.Add<NavMeshAgent>(unit, new { m_Radius = 0.5f });
     Kit.Add<CapsuleCollider>(unit, new { m_Radius = 0.5f, m_Height = 2f });
-    Kit.Add<UnitTarget>(unit);
+    UnitTarget unitTarget = Kit.Add<UnitTarget>(unit);
     Kit.Add<PathMovement>(unit);
     GameObject visualRoot = Kit.Go("VisualRoot", unit);
     GameObject visual = Kit.Go("Visual", visualRoot);
@@ -303,6 +308,12 @@ public static class BattleScene
         UnknownMaterial = whiteMat,
         renderers = new[] { r }
       });
+      // The paladin carries the shield generator: units inside its sphere turn immortal in turns.
+      if (model == "Paladin")
+      {
+        Kit.Add<SphereCollider>(m, new { m_Radius = 5f, m_IsTrigger = true });
+        Kit.Add<ShieldActivator>(m, new { watcher = Kit.Add<SimpleWatcher>(m), myTarget = unitTarget });
+      }
     }
     GameObject slow = Kit.Go("SlowEffect", visual);
     Kit.Add<SlowEffectVisual>(slow, new { mPs = new[] { Kit.Add<ParticleSystem>(slow) } });

@@ -22,7 +22,8 @@ public static class MenuScene {
     GameObject missions = Kit.Go("MissionManager", null, false);
     MissionManager missionManager = Kit.Add<MissionManager>(missions);
     Kit.Settings(missionManager, "Settings/MissionManager");
-    Kit.Add<SetPlayerData>(missions, new { missions = missionManager });
+    // The debug helper opens every mission of the list (its Level must not pass the list).
+    Kit.Add<SetPlayerData>(missions, new { missions = missionManager, Level = missionManager.listMission.Count });
 
     GameObject playGames = Kit.Go("PlayGames", null, false);
     Kit.Placeholders(Kit.Add<PlayGamesScript>(playGames));
@@ -50,10 +51,20 @@ public static class MenuScene {
 
   private static void BuildUi(GameObject ui, GameObject moduleInventoryItem, GameObject shopModuleItem, GameObject interactionLabel) {
     GameObject status = Kit.Go("StatusPanel", ui);
-    Kit.Placeholders(Kit.Add<StatusPanelView>(status));
+    GameObject admob = Kit.Go("AdmobButton", status);
+    GameObject description = Kit.Go("Description", status);
+    Kit.Placeholders(Kit.Add<StatusPanelView>(status, new {
+      admobObj = admob, countReward = Kit.Widget<UILabel>("CountReward", admob),
+      DescriptionObject = description, descriptionLabel = Kit.Widget<UILabel>("DescriptionLabel", description)
+    }));
 
     GameObject menu = Kit.Go("MainMenu", ui);
     UISprite activeSkill = Kit.Widget<UISprite>("ActiveSkillButton", menu);
+    // Navigation buttons; the panels' own close buttons go back (PrototypeScene.CloseButtonClick,
+    // ModuleShopPanel.CloseButtonClick, RealShopView.HideClickButton).
+    Kit.Add<PanelSwitchButton>(Kit.Go("DesignsButton", menu), new { panel = PANEL_TYPE.PROTOTYPE });
+    Kit.Add<PanelSwitchButton>(Kit.Go("ModuleShopButton", menu), new { panel = PANEL_TYPE.MODULE_SHOP });
+    Kit.Add<PanelSwitchButton>(Kit.Go("RealShopButton", menu), new { panel = PANEL_TYPE.REAL_SHOP });
 
     GiftByLevelView gifts = BuildGifts(ui);
     MissionPanel missionPanel = BuildMissions(ui);

@@ -93,17 +93,19 @@ public static class Host {
     return parts[i];
   }
 
-  /// <summary>The active root objects of the loaded scene(s), kept ones included, in creation order.</summary>
-  public static List<GameObject> Roots() {
+  /// <summary>The active root objects of the loaded scene(s), kept ones included, in creation order
+  /// (with inactiveToo, the inactive roots as well).</summary>
+  public static List<GameObject> Roots(bool inactiveToo = false) {
     return Resources.FindObjectsOfTypeAll<GameObject>()
-      .Where(go => go != null && go.transform.parent == null && go.activeInHierarchy)
+      .Where(go => go != null && go.transform.parent == null && (go.activeInHierarchy || inactiveToo))
       .ToList();
   }
 
   /// <summary>An active object by name (first match, depth first from the roots; "name#2" is the
-  /// second match) or by path "a/b/c" (each step may carry #n as well).</summary>
-  public static GameObject Find(string nameOrPath) {
-    List<GameObject> scope = Roots();
+  /// second match) or by path "a/b/c" (each step may carry #n as well). With inactiveToo (a button's
+  /// bound method may target a hidden panel) inactive objects are found too.</summary>
+  public static GameObject Find(string nameOrPath, bool inactiveToo = false) {
+    List<GameObject> scope = Roots(inactiveToo);
     GameObject found = null;
     bool first = true;
     foreach (string step in nameOrPath.Split('/')) {
@@ -119,9 +121,9 @@ public static class Host {
       List<GameObject> matches = new List<GameObject>();
       foreach (GameObject go in scope) {
         if (first) {
-          FindIn(go.transform, name, matches);
+          FindIn(go.transform, name, matches, inactiveToo);
         }
-        else if (go.name == name && go.activeInHierarchy) {
+        else if (go.name == name && (go.activeInHierarchy || inactiveToo)) {
           matches.Add(go);
         }
       }
@@ -136,20 +138,20 @@ public static class Host {
       first = false;
     }
     if (found == null) {
-      throw new ArgumentException("no active object '" + nameOrPath + "'");
+      throw new ArgumentException("no " + (inactiveToo ? "" : "active ") + "object '" + nameOrPath + "'");
     }
     return found;
   }
 
-  private static void FindIn(Transform t, string name, List<GameObject> matches) {
-    if (!t.gameObject.activeInHierarchy) {
+  private static void FindIn(Transform t, string name, List<GameObject> matches, bool inactiveToo) {
+    if (!t.gameObject.activeInHierarchy && !inactiveToo) {
       return;
     }
     if (t.gameObject.name == name) {
       matches.Add(t.gameObject);
     }
     foreach (Transform child in t) {
-      FindIn(child, name, matches);
+      FindIn(child, name, matches, inactiveToo);
     }
   }
 
@@ -194,7 +196,7 @@ public static class Host {
   /// <summary>Calls a method of one of the object's components (a button's bound method), with one
   /// optional argument parsed to the parameter's type (string, number, bool, enum, or an asset by path).</summary>
   private static string Call(string name, string method, string argument) {
-    GameObject go = Find(name);
+    GameObject go = Find(name, true);
     int count = argument == null ? 0 : 1;
     foreach (Component c in go.GetComponents<Component>()) {
       if (c == null) {

@@ -52,7 +52,7 @@ public class ModulePanel : PanelView
             // The next-level module goes into inventory first; SetNewModule then broadcasts
             // use_module_prototype, which takes it back out.
             Messenger<ModulePrototype>.Broadcast("add_module_prototype", nextLevel);
-            Messenger<int>.Broadcast("spend_gold_event", item.module.levelUpCost);
+            Messenger<int>.Broadcast("spend_gold_event", -item.module.levelUpCost);
             item.SetNewModule(nextLevel);
             SelectModule(item);
         }

@@ -191,7 +191,7 @@ public class ModuleShopPanel : PanelView
     private void ConfirmeAction()
     { 
         Messenger<string , float>.Broadcast("Play_sound", "buy_upgrade", 0.2f);
-        Messenger<int>.Broadcast("spend_crystal_event", MyAssetStaticManager.GetModuleCost(saveModule.SpriteName));
+        Messenger<int>.Broadcast("spend_crystal_event", -MyAssetStaticManager.GetModuleCost(saveModule.SpriteName));
         Messenger<ModulePrototype>.Broadcast("add_module_prototype", saveModule);
         Messenger.Broadcast("BuyModule");
         // Shows the same module again so the crystal state after the purchase is visible.

@@ -187,7 +187,7 @@ public class SkillConfigure : PanelView
             // next cost.
             SkillStaticData.LevelUp(activType);
 
-            Messenger<int>.Broadcast("spend_gold_event", cost, MessengerMode.DONT_REQUIRE_LISTENER);
+            Messenger<int>.Broadcast("spend_gold_event", -cost, MessengerMode.DONT_REQUIRE_LISTENER);
             Init(activType);
         }
         else

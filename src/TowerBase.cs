@@ -51,7 +51,7 @@ public class TowerBase : Base
     }
     /// <summary>
     /// Modules working at the current level: slot i works from level 2(i+1), so level 5 has the
-    /// first two. Empty slots are left out.
+    /// first two. Empty slots are left out; a working LevelUp raises the others' levels.
     /// </summary>
     public ModulePrototype[] MyModes { get { return myModes; } }
 
@@ -197,6 +197,7 @@ public class TowerBase : Base
         for (int i = 0; i < level / 2 && i < all.Length; i++)
             if (all[i] != null)
                 result.Add(all[i]);
+        global::LevelUp.LevelUpModules(ref result);
         return result.ToArray();
     }
 
