@@ -3,9 +3,4 @@
 /// </summary>
 public enum AIStatesEnum
 {
-  SIMPLE_MOVEMENT,
-  TARGET_MOVEMENT,
-  ATTACKING,
-  STAY,
-  DISABLE
 }

@@ -17,11 +17,6 @@ public class Buff : MonoBehaviour
   public BuffTag Tag { get; private set; }
 
   /// <summary>
-  /// Tower that gave the buff, or null.
-  /// </summary>
-  public TowerBase Source { get; private set; }
-
-  /// <summary>
   /// Movement of the buffed unit (null on towers).
   /// </summary>
   public IMovement MyMovement { get; private set; }
@@ -55,7 +50,7 @@ public class Buff : MonoBehaviour
     if (component == null)
       return null;
 
-    Buff buff = Add(component.gameObject, source, buffType, duration, maxStacks, tag);
+    Buff buff = Add(component.gameObject, buffType, duration, maxStacks, tag);
     if (buff == null)
       return null;
 
@@ -76,10 +71,10 @@ public class Buff : MonoBehaviour
   {
     if (tower == null)
       return null;
-    return Add(tower.gameObject, source, buffType, duration, maxStacks, tag);
+    return Add(tower.gameObject, buffType, duration, maxStacks, tag);
   }
 
-  private static Buff Add(GameObject owner, TowerBase source, Type buffType, float duration, int maxStacks, BuffTag tag)
+  private static Buff Add(GameObject owner, Type buffType, float duration, int maxStacks, BuffTag tag)
   {
     if (maxStacks > 0)
     {
@@ -102,7 +97,6 @@ public class Buff : MonoBehaviour
 
     Buff buff = owner.AddComponent<Buff>();
     buff.BuffType = buffType;
-    buff.Source = source;
     buff.Tag = tag;
     buff.TimeLeft = duration;
     buff.MyMovement = owner.GetComponent<IMovement>();

@@ -3,6 +3,5 @@
 /// </summary>
 public enum GameResultEnum
 {
-    WIN,
-    LOSE
+    WIN
 }

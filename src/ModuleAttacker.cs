@@ -84,8 +84,6 @@ public class ModuleAttacker : MonoBehaviour, IAttacker
     {
         get { return damage * attackSpeed * (1 + criticalChance * (criticalMultiplier - 1)); }
     }
-    public float CriticalChance { get { return criticalChance; } }
-    public float CriticalMultiler { get { return criticalMultiplier; } }
     #endregion
 
     private void Awake()

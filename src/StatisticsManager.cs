@@ -25,7 +25,6 @@ public class StatisticsManager {
   }
 
   public int LEVELS_COMPLETED {
-    get { return PlayerPrefs.GetInt("LEVELS_COMPLETED", 0); }
     set { PlayerPrefs.SetInt("LEVELS_COMPLETED", value); }
   }
 
@@ -36,7 +35,6 @@ public class StatisticsManager {
 
   public int DOOR_OPENED {
     get { return PlayerPrefs.GetInt("DOOR_OPENED", 0); }
-    set { PlayerPrefs.SetInt("DOOR_OPENED", value); }
   }
 
   /// <summary>

@@ -56,8 +56,6 @@ public class UnitPoolSpawner : MonoBehaviour
   private int waitingWave = -1;
   private float waitLeft;
 
-  public int Level { get { return level; } }
-
   public int WavesCount { get { return waves.Count; } }
 
   private void Awake()

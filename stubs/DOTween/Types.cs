@@ -19,14 +19,11 @@ namespace DG.Tweening {
   /// <summary>What DOTween logs; with ErrorsOnly the safe-mode warnings are not written.</summary>
   public enum LogBehaviour {
     Default,
-    Verbose,
     ErrorsOnly
   }
 
-  /// <summary>Easing: every tween of this stand-in is linear, so only these names exist.</summary>
+  /// <summary>Easing: every tween of this stand-in is linear; the game only names the type.</summary>
   public enum Ease {
-    Unset,
-    Linear
   }
 
   /// <summary>Returned by DOTween.Init.</summary>

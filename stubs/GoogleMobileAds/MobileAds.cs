@@ -6,11 +6,6 @@ namespace GoogleMobileAds.Api {
     private static string appId;
     private static bool hooked;
 
-    /// <summary>The app id given to Initialize; null before it.</summary>
-    public static string AppId {
-      get { return appId; }
-    }
-
     public static void Initialize(string appId) {
       if (!hooked) {
         hooked = true;

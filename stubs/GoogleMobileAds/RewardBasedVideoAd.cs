@@ -43,10 +43,6 @@ namespace GoogleMobileAds.Api {
       });
     }
 
-    public bool IsLoaded() {
-      return loaded;
-    }
-
     /// <summary>Plays the loaded ad to its end: the reward comes on the next frame.</summary>
     public void Show() {
       if (!loaded) return;

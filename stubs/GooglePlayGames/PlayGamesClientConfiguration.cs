@@ -7,11 +7,6 @@ namespace GooglePlayGames.BasicApi {
 
     private bool built;
 
-    /// <summary>True for a configuration made by a Builder.</summary>
-    public bool IsBuilt {
-      get { return built; }
-    }
-
     public class Builder {
       public PlayGamesClientConfiguration Build() {
         PlayGamesClientConfiguration c = new PlayGamesClientConfiguration();

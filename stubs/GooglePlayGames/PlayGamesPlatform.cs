@@ -15,11 +15,6 @@ namespace GooglePlayGames {
       this.configuration = configuration;
     }
 
-    /// <summary>The configuration this platform was made with.</summary>
-    public PlayGamesClientConfiguration Configuration {
-      get { return configuration; }
-    }
-
     /// <summary>The platform, made on first use with the configuration given to InitializeInstance (or the defaults).</summary>
     public static PlayGamesPlatform Instance {
       get {

@@ -6,6 +6,5 @@ namespace I2.Loc
 	/// </summary>
 	public interface IResourceManager_Bundles
 	{
-		T LoadFromBundle<T>(string path) where T : UnityEngine.Object;
 	}
 }

@@ -8,12 +8,8 @@ public class UIWidget : MonoBehaviour {
   /// <summary>Where a widget (or a tooltip) is anchored, in NGUI's order.</summary>
   public enum Pivot {
     TopLeft,
-    Top,
-    TopRight,
     Left,
-    Center,
     Right,
-    BottomLeft,
     Bottom,
     BottomRight
   }

@@ -23,17 +23,6 @@ namespace UnityEngine.AI {
     public Vector3[] corners { get { return (Vector3[])m_Corners.Clone(); } }
     public NavMeshPathStatus status { get { return m_Status; } }
 
-    public int GetCornersNonAlloc(Vector3[] results) {
-      int n = Math.Min(results.Length, m_Corners.Length);
-      Array.Copy(m_Corners, results, n);
-      return n;
-    }
-
-    public void ClearCorners() {
-      m_Corners = new Vector3[0];
-      m_Status = NavMeshPathStatus.PathInvalid;
-    }
-
     internal void Set(Vector3[] corners, NavMeshPathStatus status) {
       m_Corners = corners;
       m_Status = status;
@@ -50,9 +39,6 @@ namespace UnityEngine.AI {
 
   /// <summary>An off-mesh link being crossed; there are no links here, so it is never valid.</summary>
   public struct OffMeshLinkData {
-    public bool valid;
-    public bool activated;
-    public Vector3 startPos;
     public Vector3 endPos;
   }
 

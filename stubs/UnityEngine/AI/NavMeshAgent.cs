@@ -8,15 +8,9 @@ using System.Collections.Generic;
 namespace UnityEngine.AI {
   public class NavMeshAgent : Behaviour {
     [SerializeField] private float m_Speed = 3.5f;
-    [SerializeField] private float m_AngularSpeed = 120f;
-    [SerializeField] private float m_Acceleration = 8f;
     [SerializeField] private float m_StoppingDistance;
-    [SerializeField] private bool m_AutoBraking = true;
     [SerializeField] private bool m_AutoRepath = true;
-    [SerializeField] private bool m_AutoTraverseOffMeshLink = true;
     [SerializeField] private float m_Radius = 0.5f;
-    [SerializeField] private float m_Height = 2f;
-    [SerializeField] private float m_BaseOffset;
     [SerializeField] private int m_AvoidancePriority = 50;
     [SerializeField] private int m_WalkableMask = -1;
 
@@ -35,58 +29,22 @@ namespace UnityEngine.AI {
     private int pathVersion;
 
     public float speed { get { return m_Speed; } set { m_Speed = value; } }
-    public float angularSpeed { get { return m_AngularSpeed; } set { m_AngularSpeed = value; } }
-    public float acceleration { get { return m_Acceleration; } set { m_Acceleration = value; } }
     public float stoppingDistance { get { return m_StoppingDistance; } set { m_StoppingDistance = value; } }
-    public bool autoBraking { get { return m_AutoBraking; } set { m_AutoBraking = value; } }
-    public bool autoRepath { get { return m_AutoRepath; } set { m_AutoRepath = value; } }
-    public bool autoTraverseOffMeshLink { get { return m_AutoTraverseOffMeshLink; } set { m_AutoTraverseOffMeshLink = value; } }
     public float radius { get { return m_Radius; } set { m_Radius = value; } }
-    public float height { get { return m_Height; } set { m_Height = value; } }
-    public float baseOffset { get { return m_BaseOffset; } set { m_BaseOffset = value; } }
     public int avoidancePriority { get { return m_AvoidancePriority; } set { m_AvoidancePriority = value; } }
-    public int areaMask { get { return m_WalkableMask; } set { m_WalkableMask = value; } }
-
-    /// <summary>Whether the agent moves its transform (otherwise only nextPosition moves).</summary>
-    public bool updatePosition { get { return m_UpdatePosition; } set { m_UpdatePosition = value; } }
-    /// <summary>Whether the agent turns its transform to face where it walks.</summary>
-    public bool updateRotation { get { return m_UpdateRotation; } set { m_UpdateRotation = value; } }
 
     public bool isStopped {
       get { return stopped; }
       set { stopped = value; }
     }
 
-    public bool isOnNavMesh { get { return isActiveAndEnabled; } }
-    /// <summary>Paths are computed at once, so none is ever pending.</summary>
-    public bool pathPending { get { return false; } }
-    public bool hasPath { get { return corners != null; } }
     public NavMeshPathStatus pathStatus { get { return status; } }
 
     /// <summary>There are no off-mesh links here.</summary>
     public bool isOnOffMeshLink { get { return false; } }
     public OffMeshLinkData currentOffMeshLinkData { get { return new OffMeshLinkData(); } }
-    public OffMeshLinkData nextOffMeshLinkData { get { return new OffMeshLinkData(); } }
     /// <summary>Ends the current off-mesh link; with none being crossed there is nothing to end.</summary>
     public void CompleteOffMeshLink() {
-    }
-
-    public Vector3 velocity {
-      get { return m_Velocity; }
-      set { m_Velocity = value; }
-    }
-
-    public Vector3 desiredVelocity {
-      get {
-        if (corners == null || stopped) return Vector3.zero;
-        Vector3 d = steeringTarget - Position;
-        return d.sqrMagnitude > 1e-10f ? d.normalized * m_Speed : Vector3.zero;
-      }
-    }
-
-    /// <summary>The corner walked towards now.</summary>
-    public Vector3 steeringTarget {
-      get { return corners != null && next < corners.Length ? corners[next] : Position; }
     }
 
     /// <summary>The agent's simulated position; with updatePosition it is the transform's position.</summary>
@@ -179,10 +137,6 @@ namespace UnityEngine.AI {
       transform.position = newPosition;
       ResetPath();
       return true;
-    }
-
-    public void Move(Vector3 offset) {
-      nextPosition = Position + offset;
     }
 
     Vector3 Position {

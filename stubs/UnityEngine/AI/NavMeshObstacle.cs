@@ -10,28 +10,11 @@ namespace UnityEngine.AI {
 
   public class NavMeshObstacle : Behaviour {
     [SerializeField] private bool m_Carve;
-    [SerializeField] private bool m_CarveOnlyStationary = true;
     [SerializeField] private NavMeshObstacleShape m_Shape = NavMeshObstacleShape.Box;
     [SerializeField] private Vector3 m_Center;
     [SerializeField] private Vector3 m_Extents = new Vector3(0.5f, 0.5f, 0.5f);
 
     public bool carving { get { return m_Carve; } set { m_Carve = value; } }
-    public bool carveOnlyStationary { get { return m_CarveOnlyStationary; } set { m_CarveOnlyStationary = value; } }
-    public NavMeshObstacleShape shape { get { return m_Shape; } set { m_Shape = value; } }
-    public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-
-    public float radius {
-      get { return m_Extents.x; }
-      set { m_Extents.x = value; m_Extents.z = value; }
-    }
-    public float height {
-      get { return m_Extents.y * 2f; }
-      set { m_Extents.y = value * 0.5f; }
-    }
-    public Vector3 size {
-      get { return m_Extents * 2f; }
-      set { m_Extents = value * 0.5f; }
-    }
 
     /// <summary>The carved circle in world space, widened by the walkers' clearance.</summary>
     internal NavMesh.Circle Footprint(float clearance) {

@@ -12,7 +12,6 @@ namespace UnityEngine {
   /// <summary>Base of attributes that change how a field is drawn in the inspector.</summary>
   [AttributeUsage(AttributeTargets.Field, Inherited = true, AllowMultiple = false)]
   public abstract class PropertyAttribute : Attribute {
-    public int order { get; set; }
   }
 
   /// <summary>Inspector tooltip of a field.</summary>
@@ -37,9 +36,5 @@ namespace UnityEngine {
     public Type m_Type1;
     public Type m_Type2;
     public RequireComponent(Type requiredComponent) { m_Type0 = requiredComponent; }
-    public RequireComponent(Type requiredComponent, Type requiredComponent2) { m_Type0 = requiredComponent; m_Type1 = requiredComponent2; }
-    public RequireComponent(Type requiredComponent, Type requiredComponent2, Type requiredComponent3) {
-      m_Type0 = requiredComponent; m_Type1 = requiredComponent2; m_Type2 = requiredComponent3;
-    }
   }
 }

@@ -99,13 +99,6 @@ namespace UnityEngine {
         if (ReferenceEquals(co.owner, owner) && (ReferenceEquals(co.root, routine) || co.stack.Contains(routine))) Finish(co);
     }
 
-    internal static void Stop(MonoBehaviour owner, string methodName) {
-      foreach (Coroutine co in running.ToArray())
-        if (ReferenceEquals(co.owner, owner) && co.methodName == methodName) Finish(co);
-    }
-
-    internal static void Stop(Coroutine co) { if (co != null) Finish(co); }
-
     internal static void StopAll(MonoBehaviour owner) {
       foreach (Coroutine co in running.ToArray()) if (ReferenceEquals(co.owner, owner)) Finish(co);
     }
@@ -135,20 +128,9 @@ namespace UnityEngine {
       }
     }
 
-    internal static void Cancel(MonoBehaviour owner, string method) {
-      foreach (Entry e in pending.ToArray())
-        if (ReferenceEquals(e.owner, owner) && e.method == method) { e.cancelled = true; pending.Remove(e); }
-    }
-
     internal static void CancelAll(MonoBehaviour owner) {
       foreach (Entry e in pending.ToArray())
         if (ReferenceEquals(e.owner, owner)) { e.cancelled = true; pending.Remove(e); }
-    }
-
-    internal static bool IsInvoking(MonoBehaviour owner, string method) {
-      foreach (Entry e in pending)
-        if (!e.cancelled && ReferenceEquals(e.owner, owner) && (method == null || e.method == method)) return true;
-      return false;
     }
 
     internal static void Clear() { pending.Clear(); }

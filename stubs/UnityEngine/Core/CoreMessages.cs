@@ -45,11 +45,6 @@ namespace UnityEngine {
       return false;
     }
 
-    internal static bool Has(Type type, string name) {
-      foreach (MethodInfo m in Find(type, name)) if (m.GetParameters().Length == 0) return true;
-      return false;
-    }
-
     /// <summary>SendMessage to one object: a one-parameter method taking the value, else a parameterless one.</summary>
     internal static bool Send(object target, string name, object value) {
       MethodInfo best = null;

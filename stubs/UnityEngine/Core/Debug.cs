@@ -9,34 +9,15 @@ namespace UnityEngine {
     }
 
     public static void Log(object message) { Write("[Log]", message); }
-    public static void Log(object message, Object context) { Write("[Log]", message); }
     public static void LogWarning(object message) { Write("[Warning]", message); }
-    public static void LogWarning(object message, Object context) { Write("[Warning]", message); }
     public static void LogError(object message) { Write("[Error]", message); }
-    public static void LogError(object message, Object context) { Write("[Error]", message); }
     public static void LogException(Exception exception) { Write("[Error]", exception); }
-    public static void LogException(Exception exception, Object context) { Write("[Error]", exception); }
-    /// <summary>Editor scene-view drawing; a player build (and this stand-in) shows nothing.</summary>
-    public static void DrawRay(Vector3 start, Vector3 dir) { }
     public static void DrawRay(Vector3 start, Vector3 dir, Color color) { }
-    public static void DrawRay(Vector3 start, Vector3 dir, Color color, float duration) { }
-    public static void DrawLine(Vector3 start, Vector3 end) { }
-    public static void DrawLine(Vector3 start, Vector3 end, Color color) { }
-    public static void DrawLine(Vector3 start, Vector3 end, Color color, float duration) { }
-    public static void LogFormat(string format, params object[] args) { Write("[Log]", string.Format(format, args)); }
-    public static void LogWarningFormat(string format, params object[] args) { Write("[Warning]", string.Format(format, args)); }
-    public static void LogErrorFormat(string format, params object[] args) { Write("[Error]", string.Format(format, args)); }
   }
 
   /// <summary>Application state: the stand-in is always playing.</summary>
   public static class Application {
     public static bool isPlaying { get { return true; } }
-    public static RuntimePlatform platform { get { return RuntimePlatform.Android; } }
-  }
-
-  /// <summary>The platforms a player runs on.</summary>
-  public enum RuntimePlatform {
-    OSXEditor = 0, OSXPlayer = 1, WindowsPlayer = 2, WindowsEditor = 7, IPhonePlayer = 8, Android = 11, LinuxPlayer = 13, LinuxEditor = 16
   }
 
   /// <summary>The screen: a fixed size the host may change, and the sleep timeout (-1 = never sleep).</summary>
@@ -67,8 +48,7 @@ namespace UnityEngine {
   /// <summary>Flags that hide objects or keep them out of saving.</summary>
   [Flags]
   public enum HideFlags {
-    None = 0, HideInHierarchy = 1, HideInInspector = 2, DontSaveInEditor = 4, NotEditable = 8,
-    DontSaveInBuild = 16, DontUnloadUnusedAsset = 32, DontSave = 52, HideAndDontSave = 61
+    None = 0, HideAndDontSave = 61
   }
 
   /// <summary>Whether SendMessage reports a missing receiver.</summary>

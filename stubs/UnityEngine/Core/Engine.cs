@@ -145,13 +145,10 @@ namespace UnityEngine {
     public static float fixedDeltaTime { get; set; } = 0.02f;
     public static float timeScale { get; set; } = 1f;
     public static int frameCount { get; internal set; }
-    public static float timeSinceLevelLoad { get { return time - levelLoadTime; } }
-    public static float smoothDeltaTime { get { return deltaTime; } }
-    internal static float levelLoadTime;
 
     internal static void ResetClock() {
       time = 0f; deltaTime = 0f; unscaledTime = 0f; unscaledDeltaTime = 0f; realtimeSinceStartup = 0f;
-      fixedTime = 0f; fixedDeltaTime = 0.02f; timeScale = 1f; frameCount = 0; levelLoadTime = 0f;
+      fixedTime = 0f; fixedDeltaTime = 0.02f; timeScale = 1f; frameCount = 0;
     }
   }
 }

@@ -11,8 +11,6 @@ namespace UnityEngine {
     internal bool dontDestroyOnLoad;
     private string tagValue = "Untagged";
 
-    public GameObject() : this("New Game Object") { }
-
     public GameObject(string name) {
       SetObjectName(name);
       ownTransform = new Transform();
@@ -131,17 +129,6 @@ namespace UnityEngine {
       return res.ToArray();
     }
 
-    public void GetComponents<T>(List<T> results) {
-      results.Clear();
-      results.AddRange(GetComponents<T>());
-    }
-
-    public Component[] GetComponents(Type type) {
-      List<Component> res = new List<Component>();
-      foreach (Component c in components) if (!c.destroyed && type.IsInstanceOfType(c)) res.Add(c);
-      return res.ToArray();
-    }
-
     private void CollectInChildren(Type type, bool includeInactive, List<Component> into, bool firstOnly) {
       if (destroyed) return;
       if (!includeInactive && !activeInHierarchy) return;
@@ -162,14 +149,6 @@ namespace UnityEngine {
       return res.Count > 0 ? (T)(object)res[0] : default(T);
     }
 
-    public Component GetComponentInChildren(Type type) { return GetComponentInChildren(type, false); }
-
-    public Component GetComponentInChildren(Type type, bool includeInactive) {
-      List<Component> res = new List<Component>();
-      CollectInChildren(type, includeInactive, res, true);
-      return res.Count > 0 ? res[0] : null;
-    }
-
     public T[] GetComponentsInChildren<T>() { return GetComponentsInChildren<T>(false); }
 
     public T[] GetComponentsInChildren<T>(bool includeInactive) {
@@ -178,14 +157,6 @@ namespace UnityEngine {
       T[] arr = new T[res.Count];
       for (int i = 0; i < res.Count; i++) arr[i] = (T)(object)res[i];
       return arr;
-    }
-
-    public Component[] GetComponentsInChildren(Type type) { return GetComponentsInChildren(type, false); }
-
-    public Component[] GetComponentsInChildren(Type type, bool includeInactive) {
-      List<Component> res = new List<Component>();
-      CollectInChildren(type, includeInactive, res, false);
-      return res.ToArray();
     }
 
     public T GetComponentInParent<T>() {
@@ -218,7 +189,6 @@ namespace UnityEngine {
     // ---- messages ----
 
     public void SendMessage(string methodName) { SendMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-    public void SendMessage(string methodName, object value) { SendMessage(methodName, value, SendMessageOptions.RequireReceiver); }
     public void SendMessage(string methodName, SendMessageOptions options) { SendMessage(methodName, null, options); }
 
     /// <summary>Calls the method on every component of this object (any accessibility, disabled behaviours too).</summary>
@@ -232,23 +202,6 @@ namespace UnityEngine {
       if (!received && options == SendMessageOptions.RequireReceiver)
         Debug.LogError("SendMessage " + methodName + " has no receiver!");
     }
-
-    public void BroadcastMessage(string methodName) { BroadcastMessage(methodName, null, SendMessageOptions.RequireReceiver); }
-    public void BroadcastMessage(string methodName, object parameter) { BroadcastMessage(methodName, parameter, SendMessageOptions.RequireReceiver); }
-    public void BroadcastMessage(string methodName, SendMessageOptions options) { BroadcastMessage(methodName, null, options); }
-
-    public void BroadcastMessage(string methodName, object parameter, SendMessageOptions options) {
-      List<GameObject> tree = new List<GameObject>();
-      CollectTree(tree);
-      foreach (GameObject g in tree) g.SendMessage(methodName, parameter, SendMessageOptions.DontRequireReceiver);
-    }
-
-    public void SendMessageUpwards(string methodName, object value, SendMessageOptions options) {
-      for (Transform t = ownTransform; !ReferenceEquals(t, null); t = t.parent)
-        t.gameObject.SendMessage(methodName, value, SendMessageOptions.DontRequireReceiver);
-    }
-
-    public void SendMessageUpwards(string methodName, SendMessageOptions options) { SendMessageUpwards(methodName, null, options); }
 
     // ---- static find ----
 
@@ -265,25 +218,6 @@ namespace UnityEngine {
         if (t != null && t.gameObject.activeInHierarchy) return t.gameObject;
       }
       return null;
-    }
-
-    public static GameObject FindWithTag(string tag) { return FindGameObjectWithTag(tag); }
-
-    public static GameObject FindGameObjectWithTag(string tag) {
-      foreach (Object o in all.ToArray()) {
-        GameObject g = o as GameObject;
-        if (!ReferenceEquals(g, null) && g.activeInHierarchy && g.tagValue == tag) return g;
-      }
-      return null;
-    }
-
-    public static GameObject[] FindGameObjectsWithTag(string tag) {
-      List<GameObject> res = new List<GameObject>();
-      foreach (Object o in all.ToArray()) {
-        GameObject g = o as GameObject;
-        if (!ReferenceEquals(g, null) && g.activeInHierarchy && g.tagValue == tag) res.Add(g);
-      }
-      return res.ToArray();
     }
   }
 }

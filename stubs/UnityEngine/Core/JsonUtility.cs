@@ -24,21 +24,6 @@ namespace UnityEngine {
       }
     }
 
-    public static T FromJson<T>(string json) { return (T)FromJson(json, typeof(T)); }
-
-    public static object FromJson(string json, Type type) {
-      if (typeof(Object).IsAssignableFrom(type))
-        throw new ArgumentException("Cannot deserialize JSON to new instances of type '" + type.Name + "'.");
-      if (string.IsNullOrEmpty(json)) return null;
-      object obj = CoreSerializer.NewInstance(type);
-      if (type.IsValueType) {
-        ReadFields(ParseObject(json), obj, false);
-        return obj;
-      }
-      ReadFields(ParseObject(json), obj, false);
-      return obj;
-    }
-
     /// <summary>Sets the fields present in the JSON; throws on malformed JSON.</summary>
     public static void FromJsonOverwrite(string json, object objectToOverwrite) {
       if (objectToOverwrite == null) throw new ArgumentNullException("objectToOverwrite");

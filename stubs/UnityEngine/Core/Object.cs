@@ -1,5 +1,4 @@
 // Stand-in for UnityEngine.Object (Unity engine): names, instance ids, Unity's null semantics, Destroy, Instantiate, Find.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -130,33 +129,7 @@ namespace UnityEngine {
       return CoreCloner.Clone(original, null, false, false, default(Vector3), default(Quaternion));
     }
 
-    public static Object Instantiate(Object original, Transform parent) {
-      return CoreCloner.Clone(original, parent, false, false, default(Vector3), default(Quaternion));
-    }
-
-    public static Object Instantiate(Object original, Transform parent, bool instantiateInWorldSpace) {
-      return CoreCloner.Clone(original, parent, instantiateInWorldSpace, false, default(Vector3), default(Quaternion));
-    }
-
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation) {
-      return CoreCloner.Clone(original, null, false, true, position, rotation);
-    }
-
-    public static Object Instantiate(Object original, Vector3 position, Quaternion rotation, Transform parent) {
-      return CoreCloner.Clone(original, parent, false, true, position, rotation);
-    }
-
     public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }
-    public static T Instantiate<T>(T original, Transform parent) where T : Object { return (T)Instantiate((Object)original, parent); }
-    public static T Instantiate<T>(T original, Transform parent, bool worldPositionStays) where T : Object {
-      return (T)Instantiate((Object)original, parent, worldPositionStays);
-    }
-    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation) where T : Object {
-      return (T)Instantiate((Object)original, position, rotation);
-    }
-    public static T Instantiate<T>(T original, Vector3 position, Quaternion rotation, Transform parent) where T : Object {
-      return (T)Instantiate((Object)original, position, rotation, parent);
-    }
 
     // ---- Find ----
 
@@ -187,24 +160,11 @@ namespace UnityEngine {
       return res.ToArray();
     }
 
-    public static Object[] FindObjectsOfType(Type type) {
-      List<Object> res = new List<Object>();
-      foreach (Object o in all.ToArray())
-        if (type.IsInstanceOfType(o) && Findable(o) && IsLiveActive(o)) res.Add(o);
-      return res.ToArray();
-    }
-
     public static T FindObjectOfType<T>() where T : Object {
       foreach (Object o in all.ToArray()) {
         T t = o as T;
         if (!ReferenceEquals(t, null) && Findable(o) && IsLiveActive(o)) return t;
       }
-      return null;
-    }
-
-    public static Object FindObjectOfType(Type type) {
-      foreach (Object o in all.ToArray())
-        if (type.IsInstanceOfType(o) && Findable(o) && IsLiveActive(o)) return o;
       return null;
     }
   }

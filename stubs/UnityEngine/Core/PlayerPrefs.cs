@@ -63,16 +63,11 @@ namespace UnityEngine {
     public static int GetInt(string key, int defaultValue) { Ensure(); int v; return ints.TryGetValue(key, out v) ? v : defaultValue; }
     public static void SetInt(string key, int value) { Ensure(); RemoveOthers(key); ints[key] = value; Write(); }
 
-    public static float GetFloat(string key) { return GetFloat(key, 0f); }
-    public static float GetFloat(string key, float defaultValue) { Ensure(); float v; return floats.TryGetValue(key, out v) ? v : defaultValue; }
-    public static void SetFloat(string key, float value) { Ensure(); RemoveOthers(key); floats[key] = value; Write(); }
-
     public static string GetString(string key) { return GetString(key, string.Empty); }
     public static string GetString(string key, string defaultValue) { Ensure(); string v; return strings.TryGetValue(key, out v) ? v : defaultValue; }
     public static void SetString(string key, string value) { Ensure(); RemoveOthers(key); strings[key] = value ?? string.Empty; Write(); }
 
     public static bool HasKey(string key) { Ensure(); return ints.ContainsKey(key) || floats.ContainsKey(key) || strings.ContainsKey(key); }
-    public static void DeleteKey(string key) { Ensure(); RemoveOthers(key); Write(); }
     public static void DeleteAll() { Ensure(); ints.Clear(); floats.Clear(); strings.Clear(); Write(); }
     public static void Save() { Ensure(); Write(); }
 

@@ -19,12 +19,6 @@ namespace UnityEngine {
     private static readonly Dictionary<string, Object> prefabs = new Dictionary<string, Object>();
     private static readonly string[] textExtensions = { ".txt", ".tsv", ".csv", ".json", ".xml", ".bytes", ".html", ".htm", ".yaml" };
 
-    /// <summary>Stand-in only: the folder assets are read from.</summary>
-    public static string Root {
-      get { return root; }
-      set { root = value; files = null; }
-    }
-
     private static string Normalize(string path) {
       return (path ?? string.Empty).Replace('\\', '/').Trim().Trim('/');
     }
@@ -79,12 +73,6 @@ namespace UnityEngine {
       go.isAsset = true;
       if (!ReferenceEquals(go.transform.parent, null)) go.transform.parent.RemoveChild(go.transform);
       go.RefreshTree();
-    }
-
-    /// <summary>Stand-in only: forgets loaded file assets (registered prefabs stay), so the next Load reads the files again.</summary>
-    public static void ClearCache() {
-      cache.Clear();
-      foreach (KeyValuePair<string, Object> p in prefabs) cache[p.Key] = p.Value;
     }
 
     public static Object Load(string path) { return Load(path, typeof(Object)); }
@@ -147,9 +135,6 @@ namespace UnityEngine {
       return result;
     }
 
-    /// <summary>Every asset under the folder (and its subfolders), by path order.</summary>
-    public static Object[] LoadAll(string path) { return LoadAll(path, typeof(Object)); }
-
     public static T[] LoadAll<T>(string path) where T : Object {
       Object[] all = LoadAll(path, typeof(T));
       T[] res = new T[all.Length];
@@ -181,26 +166,12 @@ namespace UnityEngine {
       return res.ToArray();
     }
 
-    public static Object[] FindObjectsOfTypeAll(Type type) {
-      List<Object> res = new List<Object>();
-      foreach (Object o in Object.all.ToArray()) if (Object.Findable(o) && type.IsInstanceOfType(o)) res.Add(o);
-      return res.ToArray();
-    }
-
     /// <summary>Loads the file asset whose stable id is this (JsonUtility references after a restart).</summary>
     internal static Object FindByInstanceId(int id) {
       if (id <= 0) return null;
       foreach (string k in Files().Keys)
         if (StableId(k) == id) return LoadKey(k);
       return null;
-    }
-
-    public static void UnloadAsset(Object assetToUnload) { }
-
-    public static AsyncOperation UnloadUnusedAssets() {
-      AsyncOperation op = new AsyncOperation();
-      op.Finish();
-      return op;
     }
   }
 }

@@ -12,7 +12,6 @@ namespace UnityEngine.SceneManagement {
 
     public string name { get { return sceneName; } }
     public int buildIndex { get { return index; } }
-    public bool isLoaded { get { return sceneName != null; } }
     public bool IsValid() { return sceneName != null; }
 
     public static bool operator ==(Scene a, Scene b) { return a.sceneName == b.sceneName && a.index == b.index; }
@@ -32,16 +31,11 @@ namespace UnityEngine.SceneManagement {
     private static Entry pending;
     private static readonly List<KeyValuePair<AsyncOperation, Entry>> asyncOps = new List<KeyValuePair<AsyncOperation, Entry>>();
 
-    public static event Action<Scene, LoadSceneMode> sceneLoaded;
-
     /// <summary>Stand-in only: the builder that creates a scene's objects.</summary>
     public static void RegisterScene(string name, int buildIndex, Action build) {
       scenes.RemoveAll(e => e.name == name && e.index == buildIndex);
       scenes.Add(new Entry { name = name, index = buildIndex, build = build });
     }
-
-    public static int sceneCount { get { return active.IsValid() ? 1 : 0; } }
-    public static int sceneCountInBuildSettings { get { return scenes.Count; } }
 
     public static Scene GetActiveScene() { return active; }
 
@@ -59,13 +53,9 @@ namespace UnityEngine.SceneManagement {
 
     public static void LoadScene(string sceneName) { Request(FindEntry(sceneName)); }
     public static void LoadScene(int sceneBuildIndex) { Request(FindEntry(sceneBuildIndex)); }
-    public static void LoadScene(string sceneName, LoadSceneMode mode) { LoadScene(sceneName); }
-    public static void LoadScene(int sceneBuildIndex, LoadSceneMode mode) { LoadScene(sceneBuildIndex); }
 
     public static AsyncOperation LoadSceneAsync(string sceneName) { return Async(FindEntry(sceneName)); }
     public static AsyncOperation LoadSceneAsync(int sceneBuildIndex) { return Async(FindEntry(sceneBuildIndex)); }
-    public static AsyncOperation LoadSceneAsync(string sceneName, LoadSceneMode mode) { return LoadSceneAsync(sceneName); }
-    public static AsyncOperation LoadSceneAsync(int sceneBuildIndex, LoadSceneMode mode) { return LoadSceneAsync(sceneBuildIndex); }
 
     private static void Request(Entry e) {
       if (e == null) return;
@@ -108,9 +98,7 @@ namespace UnityEngine.SceneManagement {
         Object.DestroyNow(go);
       }
       active = new Scene(e.name, e.index);
-      Time.levelLoadTime = Time.time;
       if (e.build != null) e.build();
-      if (sceneLoaded != null) sceneLoaded(active, LoadSceneMode.Single);
     }
 
     internal static void ResetState() {
@@ -119,7 +107,4 @@ namespace UnityEngine.SceneManagement {
       active = new Scene(null, -1);
     }
   }
-
-  /// <summary>How a scene is loaded; only Single is performed.</summary>
-  public enum LoadSceneMode { Single = 0, Additive = 1 }
 }

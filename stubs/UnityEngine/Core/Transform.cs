@@ -82,24 +82,6 @@ namespace UnityEngine {
       return cur;
     }
 
-    public Transform FindChild(string n) { return Find(n); }
-
-    public int GetSiblingIndex() { return ReferenceEquals(parentTransform, null) ? 0 : parentTransform.children.IndexOf(this); }
-
-    public void SetSiblingIndex(int index) {
-      if (ReferenceEquals(parentTransform, null)) return;
-      List<Transform> l = parentTransform.children;
-      l.Remove(this);
-      if (index < 0) index = 0;
-      if (index > l.Count) index = l.Count;
-      l.Insert(index, this);
-    }
-
-    public void SetAsFirstSibling() { SetSiblingIndex(0); }
-    public void SetAsLastSibling() { SetSiblingIndex(int.MaxValue); }
-
-    public void DetachChildren() { foreach (Transform ch in children.ToArray()) ch.SetParent(null, true); }
-
     public IEnumerator GetEnumerator() { return children.ToArray().GetEnumerator(); }
 
     // ---- local values ----
@@ -107,7 +89,6 @@ namespace UnityEngine {
     public Vector3 localPosition { get { return localPos; } set { localPos = value; } }
     public Quaternion localRotation { get { return localRot; } set { localRot = value; } }
     public Vector3 localScale { get { return localScl; } set { localScl = value; } }
-    public Vector3 localEulerAngles { get { return localRot.eulerAngles; } set { localRot = Quaternion.Euler(value); } }
 
     // ---- world values ----
 
@@ -132,7 +113,6 @@ namespace UnityEngine {
       set { rotation = Quaternion.LookRotation(value, new Vector3(0f, 1f, 0f)); }
     }
     public Vector3 right { get { return rotation * new Vector3(1f, 0f, 0f); } }
-    public Vector3 up { get { return rotation * new Vector3(0f, 1f, 0f); } }
 
     public Matrix4x4 localToWorldMatrix {
       get {
@@ -140,8 +120,6 @@ namespace UnityEngine {
         return ReferenceEquals(parentTransform, null) ? local : parentTransform.localToWorldMatrix * local;
       }
     }
-
-    public Matrix4x4 worldToLocalMatrix { get { return localToWorldMatrix.inverse; } }
 
     public Vector3 TransformPoint(Vector3 p) {
       Vector3 inParent = localPos + localRot * Mul(localScl, p);
@@ -154,21 +132,16 @@ namespace UnityEngine {
     }
 
     public Vector3 TransformDirection(Vector3 d) { return rotation * d; }
-    public Vector3 InverseTransformDirection(Vector3 d) { return Quaternion.Inverse(rotation) * d; }
-    public Vector3 TransformVector(Vector3 v) { return TransformPoint(v) - TransformPoint(new Vector3(0f, 0f, 0f)); }
 
     // ---- movement ----
 
     /// <summary>Moves along the object's own axes.</summary>
     public void Translate(Vector3 translation) { position = position + TransformDirection(translation); }
-    public void Translate(float x, float y, float z) { Translate(new Vector3(x, y, z)); }
 
     /// <summary>Rotates around the object's own axes by Euler angles in degrees.</summary>
     public void Rotate(Vector3 eulers) { localRot = localRot * Quaternion.Euler(eulers); }
-    public void Rotate(float x, float y, float z) { Rotate(new Vector3(x, y, z)); }
 
     public void LookAt(Transform target) { if (target != null) LookAt(target.position, new Vector3(0f, 1f, 0f)); }
-    public void LookAt(Transform target, Vector3 worldUp) { if (target != null) LookAt(target.position, worldUp); }
     public void LookAt(Vector3 worldPosition) { LookAt(worldPosition, new Vector3(0f, 1f, 0f)); }
 
     public void LookAt(Vector3 worldPosition, Vector3 worldUp) {

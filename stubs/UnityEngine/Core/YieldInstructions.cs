@@ -11,14 +11,6 @@ namespace UnityEngine {
     public WaitForSeconds(float seconds) { this.seconds = seconds; }
   }
 
-  /// <summary>Waits the given seconds of unscaled time.</summary>
-  public class WaitForSecondsRealtime : CustomYieldInstruction {
-    private readonly float until;
-    public WaitForSecondsRealtime(float time) { waitTime = time; until = Time.unscaledTime + time; }
-    public float waitTime { get; set; }
-    public override bool keepWaiting { get { return Time.unscaledTime < until; } }
-  }
-
   /// <summary>Resumes at the end of the current frame, after LateUpdate.</summary>
   public sealed class WaitForEndOfFrame : YieldInstruction { }
 
@@ -37,7 +29,6 @@ namespace UnityEngine {
   public sealed class Coroutine : YieldInstruction {
     internal MonoBehaviour owner;
     internal IEnumerator root;
-    internal string methodName;
     internal readonly System.Collections.Generic.Stack<IEnumerator> stack = new System.Collections.Generic.Stack<IEnumerator>();
     internal object waitingOn;
     internal int resumeFrame;
@@ -56,13 +47,10 @@ namespace UnityEngine {
     public float progress { get { return progressValue; } }
     /// <summary>While false a scene load stops at progress 0.9.</summary>
     public bool allowSceneActivation { get { return allow; } set { allow = value; } }
-    public int priority { get; set; }
-    public event System.Action<AsyncOperation> completed;
 
     internal void Finish() {
       done = true;
       progressValue = 1f;
-      if (completed != null) completed(this);
     }
   }
 }

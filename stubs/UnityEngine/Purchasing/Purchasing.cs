@@ -7,31 +7,20 @@ using System.Text.Json;
 
 namespace UnityEngine.Purchasing {
   public enum ProductType {
-    Consumable = 0,
-    NonConsumable = 1,
-    Subscription = 2
+    Consumable = 0
   }
 
   public enum PurchaseProcessingResult {
-    Complete = 0,
-    Pending = 1
+    Complete = 0
   }
 
   public enum PurchaseFailureReason {
-    PurchasingUnavailable = 0,
-    ExistingPurchasePending = 1,
     ProductUnavailable = 2,
-    SignatureInvalid = 3,
-    UserCancelled = 4,
-    PaymentDeclined = 5,
-    DuplicateTransaction = 6,
-    Unknown = 7
+    PaymentDeclined = 5
   }
 
   public enum InitializationFailureReason {
-    PurchasingUnavailable = 0,
-    NoProductsAvailable = 1,
-    AppNotKnown = 2
+    NoProductsAvailable = 1
   }
 
   public class ProductDefinition {
@@ -68,7 +57,6 @@ namespace UnityEngine.Purchasing {
     public ProductMetadata metadata { get; private set; }
     public bool availableToPurchase { get; private set; }
     public string transactionID { get; internal set; }
-    public bool hasReceipt { get { return transactionID.Length > 0; } }
   }
 
   public class ProductCollection {
@@ -96,8 +84,6 @@ namespace UnityEngine.Purchasing {
   public interface IStoreController {
     ProductCollection products { get; }
     void InitiatePurchase(string productId);
-    void InitiatePurchase(Product product);
-    void ConfirmPendingPurchase(Product product);
   }
 
   public interface IStoreListener {
@@ -239,11 +225,6 @@ namespace UnityEngine.Purchasing {
             listener.OnPurchaseFailed(product, PurchaseFailureReason.PaymentDeclined);
           }
         });
-      }
-
-      /// <summary>Finishes a purchase left Pending: its receipt is cleared.</summary>
-      public void ConfirmPendingPurchase(Product product) {
-        if (product != null) product.transactionID = "";
       }
     }
   }

@@ -16,8 +16,6 @@ namespace UnityEngine.SocialPlatforms {
 
   public interface ILocalUser {
     bool authenticated { get; }
-    string userName { get; }
-    string id { get; }
     void Authenticate(Action<bool> callback);
   }
 
@@ -58,9 +56,6 @@ namespace UnityEngine.SocialPlatforms {
 
     /// <summary>Every report accepted so far, in order (cleared by Engine.Reset).</summary>
     public static IList<Report> Reports { get { return reports.AsReadOnly(); } }
-
-    /// <summary>Whether the device's user has signed in (shared by every Local instance; cleared by Engine.Reset).</summary>
-    public static bool SignedIn { get { return signedIn; } }
 
     readonly LocalUser user = new LocalUser();
 
@@ -118,8 +113,6 @@ namespace UnityEngine.SocialPlatforms {
 
     sealed class LocalUser : ILocalUser {
       public bool authenticated { get { return signedIn; } }
-      public string userName { get { return signedIn ? "Local user" : ""; } }
-      public string id { get { return signedIn ? "0" : ""; } }
 
       /// <summary>Signs in; the callback hears success on the next frame.</summary>
       public void Authenticate(Action<bool> callback) {

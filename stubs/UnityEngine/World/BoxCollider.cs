@@ -6,9 +6,6 @@ namespace UnityEngine {
     [SerializeField] private Vector3 m_Size = Vector3.one;
     [SerializeField] private Vector3 m_Center;
 
-    public Vector3 size { get { return m_Size; } set { m_Size = value; } }
-    public Vector3 center { get { return m_Center; } set { m_Center = value; } }
-
     internal override void GetWorldShape(out Vector3 p0, out Vector3 p1, out float r) {
       Vector3 s = Vector3.Scale(AbsScale, new Vector3(Math.Abs(m_Size.x), Math.Abs(m_Size.y), Math.Abs(m_Size.z)));
       p0 = WorldPoint(m_Center);

@@ -42,24 +42,9 @@ namespace UnityEngine {
       CopyPropertiesFromMaterial(source);
     }
 
-    public Shader shader { get { return m_Shader; } set { m_Shader = value; } }
-
     public Color color {
       get { return GetColor("_Color"); }
       set { SetColor("_Color", value); }
-    }
-
-    public Texture mainTexture {
-      get { return m_MainTexture; }
-      set { m_MainTexture = value; }
-    }
-
-    public string[] shaderKeywords {
-      get { return new List<string>(keywords).ToArray(); }
-      set {
-        keywords.Clear();
-        if (value != null) foreach (string k in value) keywords.Add(k);
-      }
     }
 
     public void SetColor(string name, Color value) { colors[name] = value; }
@@ -67,16 +52,8 @@ namespace UnityEngine {
       Color c;
       return colors.TryGetValue(name, out c) ? c : new Color(0f, 0f, 0f, 0f);
     }
-    public void SetFloat(string name, float value) { floats[name] = value; }
-    public float GetFloat(string name) {
-      float f;
-      return floats.TryGetValue(name, out f) ? f : 0f;
-    }
-    public bool HasProperty(string name) { return colors.ContainsKey(name) || floats.ContainsKey(name); }
 
     public void EnableKeyword(string keyword) { keywords.Add(keyword); }
-    public void DisableKeyword(string keyword) { keywords.Remove(keyword); }
-    public bool IsKeywordEnabled(string keyword) { return keywords.Contains(keyword); }
 
     public void CopyPropertiesFromMaterial(Material source) {
       m_Shader = source.m_Shader;

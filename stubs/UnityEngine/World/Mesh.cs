@@ -1,6 +1,5 @@
 // Stand-in for UnityEngine.Mesh, MeshFilter and CombineInstance (Unity engine): vertex/triangle holders;
 // CombineMeshes concatenates meshes, baking each instance's matrix into its vertices when useMatrices is set.
-using System;
 using System.Collections.Generic;
 
 namespace UnityEngine {
@@ -31,28 +30,7 @@ namespace UnityEngine {
       }
     }
 
-    public int subMeshCount {
-      get { return submeshes.Count; }
-      set {
-        while (submeshes.Count < value) submeshes.Add(new int[0]);
-        while (submeshes.Count > Math.Max(1, value)) submeshes.RemoveAt(submeshes.Count - 1);
-      }
-    }
-
-    public int[] GetTriangles(int submesh) { return (int[])submeshes[submesh].Clone(); }
-    public void SetTriangles(int[] triangles, int submesh) {
-      subMeshCount = Math.Max(subMeshCount, submesh + 1);
-      submeshes[submesh] = (int[])triangles.Clone();
-    }
-
-    public void Clear() {
-      m_Vertices = new Vector3[0];
-      submeshes = new List<int[]> { new int[0] };
-    }
-
     public void CombineMeshes(CombineInstance[] combine) { CombineMeshes(combine, true, true, false); }
-    public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes) { CombineMeshes(combine, mergeSubMeshes, true, false); }
-    public void CombineMeshes(CombineInstance[] combine, bool mergeSubMeshes, bool useMatrices) { CombineMeshes(combine, mergeSubMeshes, useMatrices, false); }
 
     /// <summary>
     /// Replaces this mesh with the combined instances: vertices are appended (transformed by each instance's matrix

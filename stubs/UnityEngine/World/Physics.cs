@@ -14,8 +14,6 @@ namespace UnityEngine {
 
   public static class Physics {
     public const int AllLayers = -1;
-    public const int DefaultRaycastLayers = -5;
-    public const int IgnoreRaycastLayer = 4;
 
     /// <summary>Whether queries with QueryTriggerInteraction.UseGlobal return triggers (Unity's default: yes).</summary>
     public static bool queriesHitTriggers = true;
@@ -31,10 +29,6 @@ namespace UnityEngine {
 
     public static Collider[] OverlapSphere(Vector3 position, float radius) {
       return OverlapSphere(position, radius, AllLayers, QueryTriggerInteraction.UseGlobal);
-    }
-
-    public static Collider[] OverlapSphere(Vector3 position, float radius, int layerMask) {
-      return OverlapSphere(position, radius, layerMask, QueryTriggerInteraction.UseGlobal);
     }
 
     /// <summary>Enabled colliders on active objects, in the layer mask, whose shape touches the sphere.</summary>

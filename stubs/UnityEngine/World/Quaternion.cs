@@ -22,7 +22,6 @@ namespace UnityEngine {
         return new Quaternion(x / mag, y / mag, z / mag, w / mag);
       }
     }
-    public void Normalize() { this = normalized; }
 
     /// <summary>Euler angles in degrees, each in [0, 360).</summary>
     public Vector3 eulerAngles {
@@ -66,25 +65,6 @@ namespace UnityEngine {
       return FromBasis(r, u, f);
     }
 
-    public static Quaternion FromToRotation(Vector3 fromDirection, Vector3 toDirection) {
-      Vector3 a = fromDirection.normalized;
-      Vector3 b = toDirection.normalized;
-      float dot = Vector3.Dot(a, b);
-      if (dot > 0.999999f) return identity;
-      if (dot < -0.999999f) {
-        Vector3 axis = Vector3.Cross(Vector3.right, a);
-        if (axis.sqrMagnitude < 1e-6f) axis = Vector3.Cross(Vector3.up, a);
-        return AngleAxis(180f, axis);
-      }
-      Vector3 c = Vector3.Cross(a, b);
-      return new Quaternion(c.x, c.y, c.z, 1f + dot).normalized;
-    }
-
-    public static float Angle(Quaternion a, Quaternion b) {
-      float dot = Math.Min(Math.Abs(Dot(a, b)), 1f);
-      return dot > 1f - kEpsilon ? 0f : (float)Math.Acos(dot) * 2f * Mathf.Rad2Deg;
-    }
-
     public static Quaternion Slerp(Quaternion a, Quaternion b, float t) { return SlerpUnclamped(a, b, Mathf.Clamp01(t)); }
     public static Quaternion SlerpUnclamped(Quaternion a, Quaternion b, float t) {
       a = a.normalized;
@@ -101,15 +81,9 @@ namespace UnityEngine {
       float wb = (float)(Math.Sin(t * theta) / sin);
       return new Quaternion(a.x * wa + b.x * wb, a.y * wa + b.y * wb, a.z * wa + b.z * wb, a.w * wa + b.w * wb);
     }
-    public static Quaternion Lerp(Quaternion a, Quaternion b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
     public static Quaternion LerpUnclamped(Quaternion a, Quaternion b, float t) {
       if (Dot(a, b) < 0f) b = new Quaternion(-b.x, -b.y, -b.z, -b.w);
       return new Quaternion(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t, a.w + (b.w - a.w) * t).normalized;
-    }
-    public static Quaternion RotateTowards(Quaternion from, Quaternion to, float maxDegreesDelta) {
-      float angle = Angle(from, to);
-      if (angle == 0f) return to;
-      return SlerpUnclamped(from, to, Math.Min(1f, maxDegreesDelta / angle));
     }
 
     public static Quaternion operator *(Quaternion lhs, Quaternion rhs) {

@@ -18,16 +18,8 @@ namespace UnityEngine {
       rng = new System.Random(seed);
     }
 
-    public static int seed {
-      get { return currentSeed; }
-      set { InitState(value); }
-    }
-
     /// <summary>A float in [0, 1], both ends included.</summary>
     public static float value { get { return (float)(rng.Next(0, 16777217) / 16777216.0); } }
-
-    /// <summary>A float in [min, max], both ends included.</summary>
-    public static float Range(float min, float max) { return min + (max - min) * value; }
 
     /// <summary>An int in [min, max): the upper bound is excluded; min when both are equal.</summary>
     public static int Range(int min, int max) {
@@ -42,23 +34,6 @@ namespace UnityEngine {
         double radius = Math.Sqrt(rng.NextDouble());
         return new Vector2((float)(Math.Cos(angle) * radius), (float)(Math.Sin(angle) * radius));
       }
-    }
-
-    public static Vector3 onUnitSphere {
-      get {
-        double zc = rng.NextDouble() * 2.0 - 1.0;
-        double angle = rng.NextDouble() * Math.PI * 2.0;
-        double r = Math.Sqrt(1.0 - zc * zc);
-        return new Vector3((float)(r * Math.Cos(angle)), (float)(r * Math.Sin(angle)), (float)zc);
-      }
-    }
-
-    public static Vector3 insideUnitSphere {
-      get { return onUnitSphere * (float)Math.Pow(rng.NextDouble(), 1.0 / 3.0); }
-    }
-
-    public static Quaternion rotation {
-      get { return Quaternion.Euler(Range(0f, 360f), Range(0f, 360f), Range(0f, 360f)); }
     }
   }
 }

@@ -7,7 +7,6 @@ namespace UnityEngine {
     [SerializeField] private Vector3 m_Center;
 
     public float radius { get { return m_Radius; } set { m_Radius = value; } }
-    public Vector3 center { get { return m_Center; } set { m_Center = value; } }
 
     internal override void GetWorldShape(out Vector3 p0, out Vector3 p1, out float r) {
       Vector3 s = AbsScale;

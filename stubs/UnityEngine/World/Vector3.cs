@@ -11,18 +11,13 @@ namespace UnityEngine {
     public float z;
 
     public Vector3(float x, float y, float z) { this.x = x; this.y = y; this.z = z; }
-    public Vector3(float x, float y) { this.x = x; this.y = y; this.z = 0f; }
 
     public static Vector3 zero { get { return new Vector3(0f, 0f, 0f); } }
     public static Vector3 one { get { return new Vector3(1f, 1f, 1f); } }
     public static Vector3 forward { get { return new Vector3(0f, 0f, 1f); } }
-    public static Vector3 back { get { return new Vector3(0f, 0f, -1f); } }
     public static Vector3 up { get { return new Vector3(0f, 1f, 0f); } }
-    public static Vector3 down { get { return new Vector3(0f, -1f, 0f); } }
-    public static Vector3 left { get { return new Vector3(-1f, 0f, 0f); } }
     public static Vector3 right { get { return new Vector3(1f, 0f, 0f); } }
     public static Vector3 positiveInfinity { get { return new Vector3(float.PositiveInfinity, float.PositiveInfinity, float.PositiveInfinity); } }
-    public static Vector3 negativeInfinity { get { return new Vector3(float.NegativeInfinity, float.NegativeInfinity, float.NegativeInfinity); } }
 
     public float this[int index] {
       get {
@@ -47,76 +42,24 @@ namespace UnityEngine {
     public float magnitude { get { return (float)Math.Sqrt(x * x + y * y + z * z); } }
     public Vector3 normalized { get { return Normalize(this); } }
 
-    public void Set(float newX, float newY, float newZ) { x = newX; y = newY; z = newZ; }
     public void Normalize() { this = Normalize(this); }
-    public void Scale(Vector3 scale) { x *= scale.x; y *= scale.y; z *= scale.z; }
 
     public static Vector3 Normalize(Vector3 value) {
       float mag = value.magnitude;
       return mag > kEpsilon ? value / mag : zero;
     }
-    public static float Magnitude(Vector3 v) { return v.magnitude; }
-    public static float SqrMagnitude(Vector3 v) { return v.sqrMagnitude; }
     public static float Dot(Vector3 a, Vector3 b) { return a.x * b.x + a.y * b.y + a.z * b.z; }
     public static Vector3 Cross(Vector3 a, Vector3 b) {
       return new Vector3(a.y * b.z - a.z * b.y, a.z * b.x - a.x * b.z, a.x * b.y - a.y * b.x);
     }
-    public static float Distance(Vector3 a, Vector3 b) { return (a - b).magnitude; }
     public static Vector3 Scale(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
     public static Vector3 Lerp(Vector3 a, Vector3 b, float t) { return LerpUnclamped(a, b, Mathf.Clamp01(t)); }
     public static Vector3 LerpUnclamped(Vector3 a, Vector3 b, float t) {
       return new Vector3(a.x + (b.x - a.x) * t, a.y + (b.y - a.y) * t, a.z + (b.z - a.z) * t);
     }
-    public static Vector3 MoveTowards(Vector3 current, Vector3 target, float maxDistanceDelta) {
-      Vector3 delta = target - current;
-      float dist = delta.magnitude;
-      if (dist <= maxDistanceDelta || dist == 0f) return target;
-      return current + delta / dist * maxDistanceDelta;
-    }
-    public static Vector3 ClampMagnitude(Vector3 vector, float maxLength) {
-      float sqr = vector.sqrMagnitude;
-      if (sqr > maxLength * maxLength) return vector / (float)Math.Sqrt(sqr) * maxLength;
-      return vector;
-    }
-    /// <summary>Unsigned angle in degrees between two vectors.</summary>
-    public static float Angle(Vector3 from, Vector3 to) {
-      float denominator = (float)Math.Sqrt(from.sqrMagnitude * to.sqrMagnitude);
-      if (denominator < 1e-15f) return 0f;
-      float dot = Mathf.Clamp(Dot(from, to) / denominator, -1f, 1f);
-      return (float)Math.Acos(dot) * Mathf.Rad2Deg;
-    }
-    public static float SignedAngle(Vector3 from, Vector3 to, Vector3 axis) {
-      float angle = Angle(from, to);
-      float sign = Math.Sign(Dot(axis, Cross(from, to)));
-      return sign < 0 ? -angle : angle;
-    }
-    public static Vector3 Project(Vector3 vector, Vector3 onNormal) {
-      float sqr = Dot(onNormal, onNormal);
-      if (sqr < Mathf.Epsilon) return zero;
-      return onNormal * Dot(vector, onNormal) / sqr;
-    }
-    public static Vector3 ProjectOnPlane(Vector3 vector, Vector3 planeNormal) { return vector - Project(vector, planeNormal); }
-    public static Vector3 Reflect(Vector3 inDirection, Vector3 inNormal) { return -2f * Dot(inNormal, inDirection) * inNormal + inDirection; }
-    public static Vector3 Min(Vector3 a, Vector3 b) { return new Vector3(Math.Min(a.x, b.x), Math.Min(a.y, b.y), Math.Min(a.z, b.z)); }
-    public static Vector3 Max(Vector3 a, Vector3 b) { return new Vector3(Math.Max(a.x, b.x), Math.Max(a.y, b.y), Math.Max(a.z, b.z)); }
-
-    /// <summary>Rotates current towards target by at most the given angle (radians) and magnitude change.</summary>
-    public static Vector3 RotateTowards(Vector3 current, Vector3 target, float maxRadiansDelta, float maxMagnitudeDelta) {
-      float curMag = current.magnitude;
-      float tarMag = target.magnitude;
-      if (curMag < kEpsilon || tarMag < kEpsilon) return MoveTowards(current, target, maxMagnitudeDelta);
-      float angle = Angle(current, target) * Mathf.Deg2Rad;
-      float newMag = Mathf.MoveTowards(curMag, tarMag, maxMagnitudeDelta);
-      if (angle <= maxRadiansDelta || angle < 1e-6f) return target / tarMag * newMag;
-      Vector3 axis = Cross(current, target);
-      if (axis.sqrMagnitude < 1e-12f) axis = Cross(current, Math.Abs(current.x) < 0.9f ? right : up);
-      Vector3 dir = Quaternion.AngleAxis(maxRadiansDelta * Mathf.Rad2Deg, axis) * (current / curMag);
-      return dir * newMag;
-    }
 
     public static Vector3 operator +(Vector3 a, Vector3 b) { return new Vector3(a.x + b.x, a.y + b.y, a.z + b.z); }
     public static Vector3 operator -(Vector3 a, Vector3 b) { return new Vector3(a.x - b.x, a.y - b.y, a.z - b.z); }
-    public static Vector3 operator -(Vector3 a) { return new Vector3(-a.x, -a.y, -a.z); }
     public static Vector3 operator *(Vector3 a, float d) { return new Vector3(a.x * d, a.y * d, a.z * d); }
     public static Vector3 operator *(float d, Vector3 a) { return new Vector3(a.x * d, a.y * d, a.z * d); }
     public static Vector3 operator /(Vector3 a, float d) { return new Vector3(a.x / d, a.y / d, a.z / d); }
