@@ -24,8 +24,9 @@ public static class BattleScene
 
   public static void Build(string levelName)
   {
+    List<Mission> missions = Kit.Assets<Mission>("Missions");
     Mission mission = null;
-    foreach (Mission m in Kit.Assets<Mission>("Missions"))
+    foreach (Mission m in missions)
       if (m.LevelName == levelName)
         mission = m;
     int level = mission != null ? mission.Level : 1;
@@ -49,15 +50,13 @@ public static class BattleScene
     entrance.transform.position = EntrancePos;
     Kit.Add<SphereCollider>(entrance, new { m_Radius = 3f, m_IsTrigger = true });
     Kit.Add<SpawnerUnitActivator>(entrance);
-    SetTrigger(entrance);
     GameObject spawn = Kit.Go("SpawnPoint", world);
     spawn.transform.position = SpawnPos;
 
     GameObject exit = Kit.Go(Path.ExitName, world);
     exit.transform.position = ExitPos;
     PathPoint exitPoint = Kit.Add<PathPoint>(exit, new { type = PathPointType.StandardWay });
-    Kit.Add<SphereCollider>(exit, new { m_Radius = 1.5f });
-    SetTrigger(exit);
+    Kit.Add<SphereCollider>(exit, new { m_Radius = 1.5f, m_IsTrigger = true });
     Watcher exitWatcher = Kit.Add<Watcher>(exit);
 
     GameObject pathGo = Kit.Go("Path", world);
@@ -73,8 +72,7 @@ public static class BattleScene
     GameObject core = Kit.Go(Path.CoreName, world);
     core.transform.position = CorePos;
     PathPoint corePoint = Kit.Add<PathPoint>(core);
-    Kit.Add<SphereCollider>(core, new { m_Radius = 1f });
-    SetTrigger(core);
+    Kit.Add<SphereCollider>(core, new { m_Radius = 1f, m_IsTrigger = true });
     points.Add(corePoint);
     for (int i = 0; i + 1 < points.Count; i++)
       points[i].AddPathPoint(points[i + 1]);
@@ -94,7 +92,7 @@ public static class BattleScene
 
     // ---- managers ----
     MissionManager missionManager = Kit.Add<MissionManager>(Kit.Go("MissionManager", managers));
-    missionManager.listMission = Kit.Assets<Mission>("Missions");
+    missionManager.listMission = missions;
     BuildAssetManager(managers);
     Kit.Add<EnemyWatcher>(Kit.Go("EnemyWatcher", managers), new { watcher = exitWatcher });
     Kit.Add<PriorityGenerator>(Kit.Go("PriorityGenerator", managers));
@@ -113,8 +111,7 @@ public static class BattleScene
     GameObject shower = Kit.Go("PathShower", managers);
     shower.transform.position = EntrancePos;
     NavMeshAgent showerAgent = Kit.Add<NavMeshAgent>(shower);
-    Kit.Add<SphereCollider>(shower, new { m_Radius = 0.5f });
-    SetTrigger(shower);
+    Kit.Add<SphereCollider>(shower, new { m_Radius = 0.5f, m_IsTrigger = true });
     Kit.Add<PathShower>(shower, new { agent = showerAgent, showExit = false, particleSystem = Kit.Go("PathParticles", shower) });
 
     // ---- UI ----
@@ -126,13 +123,10 @@ public static class BattleScene
   /// <summary>
   /// The bar DefaultUnitVisual loads from "Models\hpBar": an HPBarController scaling its fill.
   /// </summary>
-  static bool hpBarRegistered;
-
   static void RegisterHpBar()
   {
-    if (hpBarRegistered)
+    if (Resources.Load<GameObject>("Models/hpBar") != null)
       return;
-    hpBarRegistered = true;
     GameObject bar = Kit.Go("hpBar", null, false);
     GameObject fill = Kit.Go("Fill", bar);
     Kit.Add<SpriteRenderer>(fill);
@@ -141,18 +135,12 @@ public static class BattleScene
     Resources.RegisterPrefab("Models/hpBar", bar);
   }
 
-  static void SetTrigger(GameObject go)
-  {
-    go.GetComponent<Collider>().isTrigger = true;
-  }
-
   static void BuildSoul(GameObject core, int index, int count)
   {
     GameObject soul = Kit.Go("Soul_" + (index + 1), core);
     float angle = index * Mathf.PI * 2 / count;
     soul.transform.localPosition = new Vector3(Mathf.Cos(angle) * 0.5f, 0, Mathf.Sin(angle) * 0.5f);
-    BoxCollider box = Kit.Add<BoxCollider>(soul, new { m_Size = new Vector3(2, 2, 2) });
-    box.isTrigger = true;
+    BoxCollider box = Kit.Add<BoxCollider>(soul, new { m_Size = new Vector3(2, 2, 2), m_IsTrigger = true });
     Watcher watcher = Kit.Add<Watcher>(soul);
     GameObject bulb = Kit.Go("Bulb", soul);
     GameObject portal = Kit.Go("Portal", soul);
@@ -487,14 +475,14 @@ public static class BattleScene
 
   static UILabel Label(string name, GameObject parent, string text = "", bool active = true)
   {
-    UILabel label = Kit.Add<UILabel>(Kit.Go(name, parent, active));
+    UILabel label = Kit.Widget<UILabel>(name, parent, active);
     label.text = text;
     return label;
   }
 
   static UISprite Sprite(string name, GameObject parent, string spriteName, bool active = true)
   {
-    UISprite sprite = Kit.Add<UISprite>(Kit.Go(name, parent, active));
+    UISprite sprite = Kit.Widget<UISprite>(name, parent, active);
     sprite.spriteName = spriteName;
     return sprite;
   }

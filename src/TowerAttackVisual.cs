@@ -88,26 +88,10 @@ public class TowerAttackVisual : MonoBehaviour
         if (plasma == null)
             return;
 
+        // In ElementType order, so the element's value is its index.
         GaussTowerCharge[] charges = { plasma.noneCharge, plasma.airCharge, plasma.fireCharge, plasma.waterCharge, plasma.earthCharge };
-        GaussTowerCharge current;
-        switch (element)
-        {
-            case ElementType.Air:
-                current = plasma.airCharge;
-                break;
-            case ElementType.Fire:
-                current = plasma.fireCharge;
-                break;
-            case ElementType.Water:
-                current = plasma.waterCharge;
-                break;
-            case ElementType.Earth:
-                current = plasma.earthCharge;
-                break;
-            default:
-                current = plasma.noneCharge;
-                break;
-        }
+        int index = (int)element;
+        GaussTowerCharge current = index > 0 && index < charges.Length ? charges[index] : plasma.noneCharge;
         foreach (GaussTowerCharge charge in charges)
             if (charge != null && charge != current)
                 charge.Activate(false);

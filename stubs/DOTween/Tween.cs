@@ -63,13 +63,7 @@ namespace DG.Tweening {
         dt = Math.Max(0f, delayElapsed - delay);
         delayElapsed = delay;
       }
-      if (!startupDone) {
-        startupDone = true;
-        if (!Startup()) {
-          KillNow();
-          return;
-        }
-      }
+      if (!Started()) return;
       if (TargetGone()) {
         KillNow();
         return;
@@ -95,13 +89,7 @@ namespace DG.Tweening {
       if (p > full - Epsilon) p = full;
       if (p == lastNestedPosition) return;
       lastNestedPosition = p;
-      if (!startupDone) {
-        startupDone = true;
-        if (!Startup()) {
-          active = false;
-          return;
-        }
-      }
+      if (!Started()) return;
       if (TargetGone()) return;
       Goto(p, nestedLoops);
       if (!active) return;
@@ -112,6 +100,15 @@ namespace DG.Tweening {
       } else if (!done) {
         isComplete = false;
       }
+    }
+
+    /// <summary>Reads the start values the first time; a tween that cannot start is killed.</summary>
+    private bool Started() {
+      if (startupDone) return true;
+      startupDone = true;
+      if (Startup()) return true;
+      KillNow();
+      return false;
     }
 
     private void Goto(float pos, int loopCount) {
@@ -134,13 +131,7 @@ namespace DG.Tweening {
     internal void CompleteNow() {
       if (!active || isComplete || inSequence || loops < 0) return;
       delayElapsed = delay;
-      if (!startupDone) {
-        startupDone = true;
-        if (!Startup()) {
-          KillNow();
-          return;
-        }
-      }
+      if (!Started()) return;
       position = FullDuration;
       Goto(position, loops);
       if (!active) return;

@@ -24,11 +24,11 @@ namespace DG.Tweening {
     };
 
     public static readonly TweenOps<Vector3> Vector3Ops = new TweenOps<Vector3> {
-      Lerp = (a, b, f) => new Vector3(a.x + (b.x - a.x) * f, a.y + (b.y - a.y) * f, a.z + (b.z - a.z) * f),
-      Add = (a, b) => new Vector3(a.x + b.x, a.y + b.y, a.z + b.z),
-      Sub = (a, b) => new Vector3(a.x - b.x, a.y - b.y, a.z - b.z),
-      Scale = (a, k) => new Vector3(a.x * k, a.y * k, a.z * k),
-      Distance = (a, b) => (float)Math.Sqrt((b.x - a.x) * (b.x - a.x) + (b.y - a.y) * (b.y - a.y) + (b.z - a.z) * (b.z - a.z))
+      Lerp = Vector3.LerpUnclamped,
+      Add = (a, b) => a + b,
+      Sub = (a, b) => a - b,
+      Scale = (a, k) => a * k,
+      Distance = (a, b) => (b - a).magnitude
     };
 
     /// <summary>Euler angles: each axis turns by at most 180 degrees (DOTween's RotateMode.Fast).</summary>

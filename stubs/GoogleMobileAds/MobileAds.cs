@@ -1,17 +1,8 @@
 // Stand-in for Google Mobile Ads' MobileAds (GoogleMobileAds.Api): SDK start-up with the app id (no network here).
-using UnityEngine;
-
 namespace GoogleMobileAds.Api {
   public static class MobileAds {
-    private static string appId;
-    private static bool hooked;
-
+    /// <summary>Nothing to start: there is no network.</summary>
     public static void Initialize(string appId) {
-      if (!hooked) {
-        hooked = true;
-        Engine.Resetting += () => MobileAds.appId = null;
-      }
-      MobileAds.appId = appId;
     }
   }
 }

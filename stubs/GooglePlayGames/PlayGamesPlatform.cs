@@ -6,33 +6,28 @@ using UnityEngine.SocialPlatforms;
 namespace GooglePlayGames {
   public class PlayGamesPlatform : Local {
     private static PlayGamesPlatform sInstance;
-    private static PlayGamesClientConfiguration sConfiguration = PlayGamesClientConfiguration.DefaultConfiguration;
     private static bool hooked;
 
-    private readonly PlayGamesClientConfiguration configuration;
-
-    private PlayGamesPlatform(PlayGamesClientConfiguration configuration) {
-      this.configuration = configuration;
+    private PlayGamesPlatform() {
     }
 
-    /// <summary>The platform, made on first use with the configuration given to InitializeInstance (or the defaults).</summary>
+    /// <summary>The platform, made on first use (or by InitializeInstance).</summary>
     public static PlayGamesPlatform Instance {
       get {
         if (sInstance == null) {
           Hook();
-          sInstance = new PlayGamesPlatform(sConfiguration);
+          sInstance = new PlayGamesPlatform();
         }
         return sInstance;
       }
     }
 
-    /// <summary>Makes the platform with this configuration, unless it already exists.</summary>
+    /// <summary>Makes the platform, unless it already exists.</summary>
     public static void InitializeInstance(PlayGamesClientConfiguration configuration) {
       if (sInstance != null) {
         Debug.LogWarning("PlayGamesPlatform already initialized. Ignoring this call.");
         return;
       }
-      sConfiguration = configuration;
       PlayGamesPlatform unused = Instance;
     }
 
@@ -46,10 +41,7 @@ namespace GooglePlayGames {
     private static void Hook() {
       if (hooked) return;
       hooked = true;
-      Engine.Resetting += () => {
-        sInstance = null;
-        sConfiguration = PlayGamesClientConfiguration.DefaultConfiguration;
-      };
+      Engine.Resetting += () => sInstance = null;
     }
   }
 }

@@ -1,4 +1,3 @@
-using System;
 using System.Globalization;
 using System.Linq;
 using UnityEngine;
@@ -15,9 +14,7 @@ namespace Game.Tests
         public BattleHostTests()
         {
             CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-            Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "battle_host_" + Guid.NewGuid().ToString("N") + ".json"));
-            PlayerPrefs.DeleteAll();
-            Engine.Reset();
+            TestHost.Fresh("battle_host_");
         }
 
         [Fact]

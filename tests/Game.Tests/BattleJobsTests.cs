@@ -4,6 +4,7 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestHost;
 
 /// <summary>
 /// The battle jobs J15-J17 and J21-J23 played through the host: a mission started from the menu,
@@ -14,15 +15,7 @@ using Xunit;
 public class BattleJobsTests {
   public BattleJobsTests() {
     CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-    Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "battle-jobs-" + Guid.NewGuid().ToString("N") + ".json"));
-    Engine.Reset();
-    PlayerPrefs.DeleteAll();
-  }
-
-  private static string Run(string command) {
-    string output = Host.Execute(command);
-    Assert.False(output.StartsWith("error"), command + ": " + output);
-    return output;
+    TestHost.Fresh("battle-jobs-");
   }
 
   /// <summary>Starts the mission from the menu; the first level's help window is closed.</summary>

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 
@@ -7,9 +6,7 @@ using Xunit;
 [Collection("Host")]
 public class DesignJobsTests {
   public DesignJobsTests() {
-    Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "design-jobs-" + Guid.NewGuid().ToString("N") + ".json"));
-    Engine.Reset();
-    PlayerPrefs.DeleteAll();
+    TestHost.Fresh("design-jobs-");
   }
 
   /// <summary>A returning player (gifts taken) with gold, modules and elements, handed over by the

@@ -1,4 +1,3 @@
-using System;
 using UnityEngine;
 using Xunit;
 
@@ -6,9 +5,7 @@ using Xunit;
 [Collection("Host")]
 public class HostTests {
   public HostTests() {
-    Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "host-tests-" + Guid.NewGuid().ToString("N") + ".json"));
-    Engine.Reset();
-    PlayerPrefs.DeleteAll();
+    TestHost.Fresh("host-tests-");
   }
 
   [Fact]

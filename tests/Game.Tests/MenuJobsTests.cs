@@ -3,15 +3,14 @@ using System.Linq;
 using UnityEngine;
 using UnityEngine.SceneManagement;
 using Xunit;
+using static TestHost;
 
 /// <summary>Menu jobs through the host: start and save (J1), panel navigation (J2), gifts and
 /// story (J3), missions (J4), the loading view (J14).</summary>
 [Collection("Host")]
 public class MenuJobsTests {
   public MenuJobsTests() {
-    Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "menu-jobs-" + Guid.NewGuid().ToString("N") + ".json"));
-    Engine.Reset();
-    PlayerPrefs.DeleteAll();
+    TestHost.Fresh("menu-jobs-");
   }
 
   /// <summary>Clicks through the gift panel; returns every screen shown, the first included.</summary>
@@ -26,12 +25,6 @@ public class MenuJobsTests {
       Host.Execute("call GiftPanel HideClick");
     }
     throw new Exception("the gifts never end");
-  }
-
-  /// <summary>A later start: everything is destroyed and the save file is read again.</summary>
-  private static void Restart() {
-    Engine.Reset();
-    Host.Start();
   }
 
   private static string Xml(string basis, string element, string modes) {

@@ -1,5 +1,4 @@
 using System.Collections.Generic;
-using System.Reflection;
 using UnityEngine;
 using UnityEngine.AI;
 using UnityEngine.SceneManagement;
@@ -18,16 +17,9 @@ namespace Game.Tests {
     private static T Place<T>(GameObject go, params object[] fields) where T : Component {
       go.SetActive(false);
       T c = go.AddComponent<T>();
-      for (int i = 0; i + 1 < fields.Length; i += 2) Set(c, (string)fields[i], fields[i + 1]);
+      for (int i = 0; i + 1 < fields.Length; i += 2) Kit.Set(c, (string)fields[i], fields[i + 1]);
       go.SetActive(true);
       return c;
-    }
-
-    private static void Set(object c, string name, object value) {
-      FieldInfo f = null;
-      for (System.Type t = c.GetType(); f == null; t = t.BaseType)
-        f = t.GetField(name, BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly);
-      f.SetValue(c, value);
     }
 
     private static T New<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
@@ -275,7 +267,7 @@ namespace Game.Tests {
       model.transform.SetParent(unit.transform);
       Animator animator = model.AddComponent<Animator>();
       BasicMeleeVisual visual = model.AddComponent<BasicMeleeVisual>();
-      Set(attacker, "maxRange", 5f); Set(attacker, "damage", 10f); Set(attacker, "attackSpeed", 2f);
+      Kit.Set(attacker, "maxRange", 5f); Kit.Set(attacker, "damage", 10f); Kit.Set(attacker, "attackSpeed", 2f);
       unit.SetActive(true);
       Engine.Frame(); attacker.OnSpawnEnd();
       visual.Init(new UnitVisualStats { WalckSpeed = 1.5f });

@@ -4,15 +4,14 @@ using UnityEngine;
 using UnityEngine.Purchasing;
 using UnityEngine.SocialPlatforms;
 using Xunit;
+using static TestHost;
 
 /// <summary>J8-J13 through the menu scene: module shop, real-money shop, skills, status bar and ads,
 /// achievements, menu tutorial.</summary>
 [Collection("Host")]
 public class ShopJobsTests {
   public ShopJobsTests() {
-    Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "shop-jobs-" + Guid.NewGuid().ToString("N") + ".json"));
-    Engine.Reset();
-    PlayerPrefs.DeleteAll();
+    TestHost.Fresh("shop-jobs-");
   }
 
   /// <summary>A returning player's save: currencies, completed missions (their gifts taken), opened shop modules.</summary>
@@ -22,11 +21,6 @@ public class ShopJobsTests {
     PlayerPrefs.SetInt("mission_complite_count", missions);
     PlayerPrefs.SetString("inventory_key", "<InventorySerializableItem><gold>" + gold + "</gold><crystals>" + crystals
       + "</crystals><moduleOpenNames>" + string.Concat(open.Select(n => "<string>" + n + "</string>")) + "</moduleOpenNames></InventorySerializableItem>");
-  }
-
-  private static void Restart() {
-    Engine.Reset();
-    Host.Start();
   }
 
   private static string Run(params string[] commands) {

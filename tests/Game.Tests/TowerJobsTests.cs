@@ -3,6 +3,7 @@ using System.Globalization;
 using System.Linq;
 using UnityEngine;
 using Xunit;
+using static TestHost;
 
 /// <summary>
 /// Towers in the battle scene through the host (J18 building, J19 fighting with modules, J20 the
@@ -12,15 +13,7 @@ using Xunit;
 public class TowerJobsTests {
   public TowerJobsTests() {
     CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-    Environment.SetEnvironmentVariable("PLAYERPREFS_FILE", System.IO.Path.Combine(System.IO.Path.GetTempPath(), "tower-jobs-" + Guid.NewGuid().ToString("N") + ".json"));
-    Engine.Reset();
-    PlayerPrefs.DeleteAll();
-  }
-
-  static string Run(string command) {
-    string output = Host.Execute(command);
-    Assert.False(output.StartsWith("error"), command + ": " + output);
-    return output;
+    TestHost.Fresh("tower-jobs-");
   }
 
   /// <summary>Design slot 0 gets the element and modules, then mission index `mission` starts.</summary>

@@ -14,9 +14,6 @@ namespace UnityEngine.AI {
     [SerializeField] private int m_AvoidancePriority = 50;
     [SerializeField] private int m_WalkableMask = -1;
 
-    private bool m_UpdatePosition = true;
-    private bool m_UpdateRotation = true;
-
     // Runtime state: the corners still ahead (null: no path), the corner walked to next, the target.
     private Vector3[] corners;
     private int next;
@@ -24,8 +21,6 @@ namespace UnityEngine.AI {
     private Vector3 target;
     private bool hasTarget;
     private bool stopped;
-    private Vector3 m_Velocity;
-    private Vector3 simulatedPosition;
     private int pathVersion;
 
     public float speed { get { return m_Speed; } set { m_Speed = value; } }
@@ -47,13 +42,10 @@ namespace UnityEngine.AI {
     public void CompleteOffMeshLink() {
     }
 
-    /// <summary>The agent's simulated position; with updatePosition it is the transform's position.</summary>
+    /// <summary>The agent's position: its transform's position.</summary>
     public Vector3 nextPosition {
       get { return Position; }
-      set {
-        simulatedPosition = value;
-        if (m_UpdatePosition) transform.position = value;
-      }
+      set { transform.position = value; }
     }
 
     /// <summary>The target set last (the end of the path), or the agent's position when there is none.</summary>
@@ -128,19 +120,17 @@ namespace UnityEngine.AI {
     public void ResetPath() {
       corners = null;
       hasTarget = false;
-      m_Velocity = Vector3.zero;
     }
 
     /// <summary>Moves the agent to the position at once, dropping its path.</summary>
     public bool Warp(Vector3 newPosition) {
-      simulatedPosition = newPosition;
       transform.position = newPosition;
       ResetPath();
       return true;
     }
 
     Vector3 Position {
-      get { return m_UpdatePosition ? transform.position : simulatedPosition; }
+      get { return transform.position; }
     }
 
     void Replan() {
@@ -154,7 +144,6 @@ namespace UnityEngine.AI {
       pathVersion = NavMesh.Version;
       corners = c.Length > 0 ? c : null;
       next = Math.Min(1, c.Length);
-      m_Velocity = Vector3.zero;
     }
 
     float PathLength(Vector3 from) {
@@ -167,29 +156,19 @@ namespace UnityEngine.AI {
       return length;
     }
 
-    void OnEnable() {
-      simulatedPosition = transform.position;
-    }
-
     void OnDisable() {
       ResetPath();
       stopped = false;
     }
 
     void Update() {
-      if (corners == null || stopped) {
-        m_Velocity = Vector3.zero;
-        return;
-      }
+      if (corners == null || stopped) return;
       if (m_AutoRepath && hasTarget && pathVersion != NavMesh.Version) {
         Replan();
         if (corners == null) return;
       }
       float dt = Time.deltaTime;
-      if (dt <= 0f) {
-        m_Velocity = Vector3.zero;
-        return;
-      }
+      if (dt <= 0f) return;
       Vector3 start = Position;
       float remaining = PathLength(start);
       float budget = Math.Min(m_Speed * dt, remaining - m_StoppingDistance);
@@ -207,11 +186,9 @@ namespace UnityEngine.AI {
         }
       }
       Vector3 moved = pos - start;
-      m_Velocity = moved / dt;
-      simulatedPosition = pos;
-      if (m_UpdatePosition) transform.position = pos;
+      transform.position = pos;
       Vector3 flat = new Vector3(moved.x, 0f, moved.z);
-      if (m_UpdateRotation && flat.sqrMagnitude > 1e-10f) transform.rotation = Quaternion.LookRotation(flat);
+      if (flat.sqrMagnitude > 1e-10f) transform.rotation = Quaternion.LookRotation(flat);
       // Reaching the last corner ends the path.
       if (next >= corners.Length) {
         corners = null;

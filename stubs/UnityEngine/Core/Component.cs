@@ -46,7 +46,6 @@ namespace UnityEngine {
         enabledCalled = false;
         CoreMessages.Call(this, "OnDisable");
       }
-      if (this is MonoBehaviour && (destroyed || !owner.activeInHierarchy)) CoreCoroutines.StopAll((MonoBehaviour)this);
     }
 
     internal void DestroyComponent() {

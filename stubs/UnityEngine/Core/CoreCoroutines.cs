@@ -109,13 +109,13 @@ namespace UnityEngine {
     }
   }
 
-  /// <summary>Pending Invoke/InvokeRepeating calls, on scaled time.</summary>
+  /// <summary>Pending Invoke calls, on scaled time.</summary>
   internal static class CoreInvokes {
-    private class Entry { public MonoBehaviour owner; public string method; public float due; public float repeat; public bool cancelled; }
+    private class Entry { public MonoBehaviour owner; public string method; public float due; public bool cancelled; }
     private static readonly List<Entry> pending = new List<Entry>();
 
-    internal static void Add(MonoBehaviour owner, string method, float delay, float repeat) {
-      pending.Add(new Entry { owner = owner, method = method, due = Time.time + Math.Max(0f, delay), repeat = repeat });
+    internal static void Add(MonoBehaviour owner, string method, float delay) {
+      pending.Add(new Entry { owner = owner, method = method, due = Time.time + Math.Max(0f, delay) });
     }
 
     internal static void Tick() {
@@ -123,8 +123,9 @@ namespace UnityEngine {
         if (e.cancelled) continue;
         if (Object.IsNullLike(e.owner)) { e.cancelled = true; pending.Remove(e); continue; }
         if (Time.time < e.due - 1e-5f) continue;
-        if (e.repeat > 0f) e.due += e.repeat; else { e.cancelled = true; pending.Remove(e); }
-        if (e.owner.gameObject.activeInHierarchy || e.repeat <= 0f) CoreMessages.Invoke(e.owner, e.method, null);
+        e.cancelled = true;
+        pending.Remove(e);
+        CoreMessages.Invoke(e.owner, e.method, null);
       }
     }
 

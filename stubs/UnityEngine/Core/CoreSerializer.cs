@@ -121,7 +121,7 @@ namespace UnityEngine {
 
   /// <summary>Instantiate: copies a GameObject tree (or a ScriptableObject) with its components' serialized fields.</summary>
   internal static class CoreCloner {
-    internal static Object Clone(Object original, Transform parent, bool worldStays, bool placed, Vector3 pos, Quaternion rot) {
+    internal static Object Clone(Object original) {
       if (Object.IsNullLike(original)) throw new ArgumentException("The Object you want to instantiate is null.");
       GameObject srcGo = original as GameObject;
       Component srcComp = original as Component;
@@ -145,17 +145,6 @@ namespace UnityEngine {
         rt.localRotation = srcGo.transform.rotation;
         rt.localScale = srcGo.transform.lossyScale;
       }
-      if (!ReferenceEquals(parent, null)) {
-        if (worldStays) {
-          Vector3 lp = rt.localPosition; Quaternion lr = rt.localRotation; Vector3 ls = rt.localScale;
-          rt.AttachSilently(parent);
-          rt.position = lp; rt.rotation = lr;
-          rt.localScale = ls;
-        } else {
-          rt.AttachSilently(parent);
-        }
-      }
-      if (placed) { rt.position = pos; rt.rotation = rot; }
       root.RefreshTree();
       return ReferenceEquals(srcComp, null) ? (Object)root : map[srcComp];
     }

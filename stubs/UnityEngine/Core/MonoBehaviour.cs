@@ -21,7 +21,7 @@ namespace UnityEngine {
     public void StopAllCoroutines() { CoreCoroutines.StopAll(this); }
 
     /// <summary>Calls the named method (any accessibility) after time seconds of scaled time.</summary>
-    public void Invoke(string methodName, float time) { CoreInvokes.Add(this, methodName, time, -1f); }
+    public void Invoke(string methodName, float time) { CoreInvokes.Add(this, methodName, time); }
   }
 
   /// <summary>An asset that holds data; created with CreateInstance or loaded by Resources.</summary>
@@ -42,11 +42,9 @@ namespace UnityEngine {
   /// <summary>A text or binary file asset.</summary>
   public class TextAsset : Object {
     private readonly string content;
-    private readonly byte[] data;
 
-    internal TextAsset(string text, byte[] bytes) {
+    internal TextAsset(string text) {
       content = text;
-      data = bytes;
     }
 
     public string text { get { return content; } }

@@ -126,7 +126,7 @@ namespace UnityEngine {
     // ---- Instantiate ----
 
     public static Object Instantiate(Object original) {
-      return CoreCloner.Clone(original, null, false, false, default(Vector3), default(Quaternion));
+      return CoreCloner.Clone(original);
     }
 
     public static T Instantiate<T>(T original) where T : Object { return (T)Instantiate((Object)original); }

@@ -126,7 +126,7 @@ namespace UnityEngine {
         byte[] bytes = File.ReadAllBytes(full);
         string text = Encoding.UTF8.GetString(bytes);
         if (text.Length > 0 && text[0] == '\uFEFF') text = text.Substring(1);
-        TextAsset ta = new TextAsset(text, bytes);
+        TextAsset ta = new TextAsset(text);
         ta.name = name;
         ta.isAsset = true;
         ta.SetInstanceId(StableId(key));

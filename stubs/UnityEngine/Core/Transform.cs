@@ -16,7 +16,6 @@ namespace UnityEngine {
     internal Transform[] ChildrenSnapshot() { return children.ToArray(); }
     internal void RemoveChild(Transform t) { children.Remove(t); if (ReferenceEquals(t.parentTransform, this)) t.parentTransform = null; }
 
-    private static Vector3 Mul(Vector3 a, Vector3 b) { return new Vector3(a.x * b.x, a.y * b.y, a.z * b.z); }
     private static Vector3 Div(Vector3 a, Vector3 b) {
       return new Vector3(b.x == 0f ? 0f : a.x / b.x, b.y == 0f ? 0f : a.y / b.y, b.z == 0f ? 0f : a.z / b.z);
     }
@@ -32,9 +31,8 @@ namespace UnityEngine {
     public void SetParent(Transform p) { SetParent(p, true); }
 
     public void SetParent(Transform p, bool worldPositionStays) {
-      if (ReferenceEquals(p, null) && ReferenceEquals(parentTransform, null)) return;
-      if (!ReferenceEquals(p, null) && (ReferenceEquals(p, parentTransform) || p.IsChildOf(this))) {
-        if (ReferenceEquals(p, parentTransform)) return;
+      if (ReferenceEquals(p, parentTransform)) return;
+      if (!ReferenceEquals(p, null) && p.IsChildOf(this)) {
         Debug.LogError("Cannot make a transform the child of itself or of its own children");
         return;
       }
@@ -105,7 +103,7 @@ namespace UnityEngine {
     public Vector3 eulerAngles { get { return rotation.eulerAngles; } set { rotation = Quaternion.Euler(value); } }
 
     public Vector3 lossyScale {
-      get { return ReferenceEquals(parentTransform, null) ? localScl : Mul(parentTransform.lossyScale, localScl); }
+      get { return ReferenceEquals(parentTransform, null) ? localScl : Vector3.Scale(parentTransform.lossyScale, localScl); }
     }
 
     public Vector3 forward {
@@ -122,7 +120,7 @@ namespace UnityEngine {
     }
 
     public Vector3 TransformPoint(Vector3 p) {
-      Vector3 inParent = localPos + localRot * Mul(localScl, p);
+      Vector3 inParent = localPos + localRot * Vector3.Scale(localScl, p);
       return ReferenceEquals(parentTransform, null) ? inParent : parentTransform.TransformPoint(inParent);
     }
 

@@ -1,5 +1,5 @@
 // Stand-in for UnityEngine.Material and UnityEngine.Shader (Unity engine): a material as a holder of its shader,
-// colour, texture, named colours/floats and keywords.
+// colour, named colours and keywords.
 using System;
 using System.Collections.Generic;
 
@@ -25,9 +25,7 @@ namespace UnityEngine {
 
   public class Material : Object {
     [SerializeField] private Shader m_Shader;
-    [SerializeField] private Texture m_MainTexture;
     readonly Dictionary<string, Color> colors = new Dictionary<string, Color>();
-    readonly Dictionary<string, float> floats = new Dictionary<string, float>();
     readonly HashSet<string> keywords = new HashSet<string>();
 
     public Material(Shader shader) {
@@ -57,11 +55,8 @@ namespace UnityEngine {
 
     public void CopyPropertiesFromMaterial(Material source) {
       m_Shader = source.m_Shader;
-      m_MainTexture = source.m_MainTexture;
       colors.Clear();
       foreach (KeyValuePair<string, Color> kv in source.colors) colors[kv.Key] = kv.Value;
-      floats.Clear();
-      foreach (KeyValuePair<string, float> kv in source.floats) floats[kv.Key] = kv.Value;
       keywords.Clear();
       foreach (string k in source.keywords) keywords.Add(k);
     }

@@ -1,4 +1,4 @@
-// Stand-in for UnityEngine.ParticleSystem (Unity engine): knows whether it plays (Play/Stop/Pause/Clear, play on awake,
+// Stand-in for UnityEngine.ParticleSystem (Unity engine): knows whether it plays (Play/Stop, play on awake,
 // looping or a duration on scaled time) and its modules' settings; `shape` writes through to the system.
 using System;
 
@@ -9,17 +9,16 @@ namespace UnityEngine {
     [SerializeField] private float m_Duration = 5f;
     [SerializeField] private MeshRenderer m_ShapeMeshRenderer;
 
-    // Play state: not yet touched (follows play on awake), playing, paused or stopped.
+    // Play state: not yet touched (follows play on awake), playing or stopped.
     private bool touched;
     private bool playing;
-    private bool paused;
     private float startTime;
 
-    /// <summary>Emitting: played (or play on awake), not stopped or paused, on an active object, and looping or
+    /// <summary>Emitting: played (or play on awake), not stopped, on an active object, and looping or
     /// within its duration.</summary>
     public bool isPlaying {
       get {
-        if (!gameObject.activeInHierarchy || paused) return false;
+        if (!gameObject.activeInHierarchy) return false;
         if (!touched) return m_PlayOnAwake;
         if (!playing) return false;
         return m_Looping || Time.time - startTime < m_Duration;
@@ -28,9 +27,7 @@ namespace UnityEngine {
 
     public void Play() { Play(true); }
     public void Play(bool withChildren) {
-      if (paused) {
-        paused = false;
-      } else if (!isPlaying) {
+      if (!isPlaying) {
         startTime = Time.time;
       }
       touched = true;
@@ -42,17 +39,7 @@ namespace UnityEngine {
     public void Stop(bool withChildren) {
       touched = true;
       playing = false;
-      paused = false;
       if (withChildren) ForChildren(ps => ps.Stop(false));
-    }
-
-    public void Pause(bool withChildren) {
-      if (isPlaying) paused = true;
-      if (withChildren) ForChildren(ps => ps.Pause(false));
-    }
-
-    public void Clear(bool withChildren) {
-      if (withChildren) ForChildren(ps => ps.Clear(false));
     }
 
     void ForChildren(Action<ParticleSystem> action) {

@@ -2,7 +2,6 @@
 // plain shapes, and the trigger step (OnTriggerEnter/OnTriggerExit) that the engine loop runs after each FixedUpdate.
 using System;
 using System.Collections.Generic;
-using System.Reflection;
 using System.Runtime.CompilerServices;
 
 namespace UnityEngine {
@@ -67,7 +66,7 @@ namespace UnityEngine {
         for (int j = i + 1; j < live.Count; j++) {
           Collider b = live[j];
           if (!a.isTrigger && !b.isTrigger) continue;
-          if (Related(a.transform, b.transform)) continue;
+          if (a.transform.IsChildOf(b.transform) || b.transform.IsChildOf(a.transform)) continue;
           if (b.SurfaceDistance(a0, a1, ar) > 0f) continue;
           Pair p = Pair.Of(a, b);
           if (currentSet.Add(p)) current.Add(p);
@@ -90,51 +89,17 @@ namespace UnityEngine {
       }
     }
 
-    static bool Related(Transform a, Transform b) {
-      for (Transform t = a; t != null; t = t.parent) if (t == b) return true;
-      for (Transform t = b; t != null; t = t.parent) if (t == a) return true;
-      return false;
-    }
-
     static void Dispatch(Pair p, string message) {
       Send(p.a.gameObject, message, p.b);
       if (p.b != null && p.b.gameObject != null) Send(p.b.gameObject, message, p.a);
     }
 
-    static readonly Dictionary<Type, MethodInfo> enterMethods = new Dictionary<Type, MethodInfo>();
-    static readonly Dictionary<Type, MethodInfo> exitMethods = new Dictionary<Type, MethodInfo>();
-
     /// <summary>Calls the message on every MonoBehaviour of the object, enabled or not, with the other collider.</summary>
     static void Send(GameObject go, string message, Collider other) {
       if (go == null) return;
-      Dictionary<Type, MethodInfo> cache = message == "OnTriggerEnter" ? enterMethods : exitMethods;
       foreach (MonoBehaviour mb in go.GetComponents<MonoBehaviour>()) {
-        if (mb == null) continue;
-        Type type = mb.GetType();
-        MethodInfo method;
-        if (!cache.TryGetValue(type, out method)) {
-          method = FindMessage(type, message);
-          cache[type] = method;
-        }
-        if (method == null) continue;
-        try {
-          method.Invoke(mb, method.GetParameters().Length == 1 ? new object[] { other } : new object[0]);
-        } catch (TargetInvocationException e) {
-          Debug.LogException(e.InnerException ?? e);
-        }
+        if (mb != null) CoreMessages.Send(mb, message, other);
       }
-    }
-
-    static MethodInfo FindMessage(Type type, string name) {
-      const BindingFlags flags = BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic | BindingFlags.DeclaredOnly;
-      for (Type t = type; t != null && t != typeof(MonoBehaviour); t = t.BaseType) {
-        foreach (MethodInfo m in t.GetMethods(flags)) {
-          if (m.Name != name) continue;
-          ParameterInfo[] ps = m.GetParameters();
-          if (ps.Length == 0 || (ps.Length == 1 && ps[0].ParameterType.IsAssignableFrom(typeof(Collider)))) return m;
-        }
-      }
-      return null;
     }
 
     struct Pair {
