@@ -193,7 +193,7 @@ public static class Host {
     return "clicked " + go.name;
   }
 
-  /// <summary>Calls a method of one of the object's components (a button's bound method), with one
+  /// <summary>Calls a public method of one of the object's components (what a button can be bound to), with one
   /// optional argument parsed to the parameter's type (string, number, bool, enum, or an asset by path).</summary>
   private static string Call(string name, string method, string argument) {
     GameObject go = Find(name, true);
@@ -203,9 +203,8 @@ public static class Host {
         continue;
       }
       MethodInfo m = c.GetType()
-        .GetMethods(BindingFlags.Instance | BindingFlags.Public | BindingFlags.NonPublic)
+        .GetMethods(BindingFlags.Instance | BindingFlags.Static | BindingFlags.Public)
         .Where(x => x.Name == method && !x.IsGenericMethod)
-        .OrderByDescending(x => x.IsPublic)
         .FirstOrDefault(x => x.GetParameters().Length == count
                              || (count == 0 && x.GetParameters().Length == 1 && x.GetParameters()[0].IsOptional));
       if (m == null) {

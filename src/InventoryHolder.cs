@@ -226,12 +226,12 @@ public class InventoryHolder : MonoBehaviour
 
 	public bool CanSpendGold(int gold)
 	{
-		return true;
+		return Gold >= gold;
 	}
 
 	public bool CanSpendCrystal(int crystal)
 	{
-		return true;
+		return Crystals >= crystal;
 	}
 
 	/// <summary>

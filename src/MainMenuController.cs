@@ -40,6 +40,7 @@ public class MainMenuController : MonoBehaviour
 	void Awake()
 	{
 		Messenger<PANEL_TYPE>.AddListener ("switch_panel", ShowNewPanel);
+		Messenger.AddListener ("ShowRealShop", ShowRealShop);
 		Messenger<WindowType, bool>.AddListener ("window_open", OnWindowOpened);
 	}
 
@@ -58,6 +59,13 @@ public class MainMenuController : MonoBehaviour
 	private void OnDestroy()
 	{
 		Messenger<PANEL_TYPE>.RemoveListener ("switch_panel", ShowNewPanel);
+		Messenger.RemoveListener ("ShowRealShop", ShowRealShop);
+	}
+
+	// "Visit the shop?" answered OK: the real-money shop opens as switch_panel REAL_SHOP does.
+	private void ShowRealShop()
+	{
+		ShowNewPanel (PANEL_TYPE.REAL_SHOP);
 	}
 
 	void Start ()

@@ -74,12 +74,20 @@ public class DesignJobsTests {
   }
 
   [Fact]
-  public void J5_UpgradeWithoutEnoughGold_OffersTheShopAndChangesNothing() {
-    StartWith(50, new string[0]);
+  public void J5_UpgradeOrModuleLevelUpWithoutEnoughGold_OffersTheShopAndChangesNothing() {
+    StartWith(50, new[] { "DamageUp_1" });
     Host.Execute("call UpgradePanel BuyUpgrade 1");
     Assert.Contains("Not enough gold", Host.Execute("show ConfirmWindow"));
     Assert.Contains("\"50\"", Gold());
     Assert.Empty(DataHolder.Link.prototypes[0].MyUpgrades);
+
+    Host.Execute("call ConfirmWindow CancelClick");
+    Fit("Slot1", 1);
+    Assert.Contains("LevelUpButton [button_inactive]", Host.Execute("show ModulePanel"));
+    Host.Execute("call ModulePanel LevelUpButtonClick");
+    Assert.Contains("Not enough gold", Host.Execute("show ConfirmWindow"));
+    Assert.Contains("\"50\"", Gold());
+    Assert.Equal(1, DataHolder.Link.prototypes[0].MyModes[0].level);
   }
 
   [Fact]

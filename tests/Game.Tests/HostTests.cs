@@ -22,4 +22,14 @@ public class HostTests {
     Assert.Contains("VipMoneyLabel: \"0\"", screen);
     Assert.DoesNotContain("GiftPanel", screen);
   }
+
+  [Fact]
+  public void CallReachesOnlyPublicMethods_StaticOnesToo() {
+    Host.Start();
+    Assert.StartsWith("error: ArgumentException: no method SpendCrystal", Host.Execute("call InventoryHolder SpendCrystal -500"));
+    Assert.StartsWith("error: ArgumentException: no method Credit", Host.Execute("call PurchaseManager Credit com.dramerix.matr.3"));
+    Assert.Equal(0, InventoryHolder.Link.Crystals);
+    Assert.StartsWith("called PlayGamesScript.ShowAchievementsUI", Host.Execute("call PlayGames ShowAchievementsUI"));
+    Assert.StartsWith("called PlayGamesScript.ShowLeaderboardsUI", Host.Execute("call PlayGames ShowLeaderboardsUI"));
+  }
 }

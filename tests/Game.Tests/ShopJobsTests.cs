@@ -46,6 +46,20 @@ public class ShopJobsTests {
   }
 
   [Fact]
+  public void WithTooFewCrystalsTheConfirmOffersTheRealShop_ClosingItReturnsToTheModuleShop() {
+    Save(0, 5, 0, "DamageUp");
+    Host.Start();
+    Assert.Contains("BuyButton [button_inactive]", Run("click ModuleShopButton", "show BuyModuleWindow"));
+    Assert.Contains("Not enough crystals. Visit the shop?", Run("call ModuleShopPanel BuyModuleClick", "show ConfirmWindow"));
+    Assert.Contains("RealShopPanel", Run("call ConfirmWindow OkClick", "show"));
+    string menu = Run("call RealShopPanel HideClickButton", "show");
+    Assert.Contains("ModuleShopPanel", menu);
+    Assert.DoesNotContain("RealShopPanel", menu);
+    Assert.Equal(5, InventoryHolder.Link.Crystals);
+    Assert.Empty(InventoryHolder.Link.inventoryModule);
+  }
+
+  [Fact]
   public void ALockedModuleShowsNoBuyButton() {
     Save(0, 50, 0, "DamageUp");
     Host.Start();
@@ -113,6 +127,16 @@ public class ShopJobsTests {
     Restart();
     Assert.Contains("ActiveSkillButton [mm_skill_energy]", Host.Execute("show MainMenu"));
     Assert.Contains("LevelLabel: \"Level 3\"", Run("call SkillPanel Show", "show SkillPanel"));
+  }
+
+  [Fact]
+  public void ASkillUpgradeWithoutEnoughGoldOffersTheShopAndChangesNothing() {
+    Save(100, 0, 2);
+    Host.Start();
+    Assert.Contains("ButtonUpp [button_inactive]", Run("call SkillPanel Show", "call SkillPanel EnergyClick", "show SkillPanel"));
+    Assert.Contains("Not enough gold", Run("call SkillPanel UpgradeButtonClick", "show ConfirmWindow"));
+    Assert.Contains("LevelLabel: \"Level 1\"", Host.Execute("show SkillPanel"));
+    Assert.Equal(100, InventoryHolder.Link.Gold);
   }
 
   [Theory]
