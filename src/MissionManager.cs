@@ -13,7 +13,9 @@ public class MissionManager : MonoBehaviour {
   public List<Mission> listMission = new List<Mission>();
 
   /// <summary>
-  /// Sides passed with "Game_End" and "Game_Result": the towers' side and the enemies' side.
+  /// Sides passed with "Game_End" and "Game_Result": Base.OnGameResult removes the objects of the
+  /// side passed, so a win passes playerSide, the units' side (0), and a defeat enemySide, the
+  /// towers' side (1).
   /// </summary>
   [SerializeField]
   private int playerSide = 0;

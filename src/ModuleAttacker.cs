@@ -172,8 +172,8 @@ public class ModuleAttacker : MonoBehaviour, IAttacker
 
     /// <summary>
     /// Fires at the target when reloaded and the target is in range; otherwise nothing happens and
-    /// the AI fires again on ReadyToFireEvent. The hit lands at once, or when the tower's
-    /// projectile arrives.
+    /// the AI fires again on ReadyToFireEvent. The hit lands at once, when the tower's
+    /// projectile arrives, or at a melee visual's hit event.
     /// </summary>
     public void Attack(ITarget target)
     {
@@ -190,7 +190,8 @@ public class ModuleAttacker : MonoBehaviour, IAttacker
         if (AttackStartEvent != null)
             AttackStartEvent(this, target.GlobalPosition, target, onAttackConnected);
 
-        if (visual == null || !visual.Shoot(target, element, aoeRange, AttackDelay, onAttackConnected))
+        // A melee visual takes the hit from AttackStartEvent and lands it at its animation's hit event.
+        if (visual == null ? GetComponentInChildren<BasicMeleeVisual>() == null : !visual.Shoot(target, element, aoeRange, AttackDelay, onAttackConnected))
             onAttackConnected(0, 1, Vector3.zero);
     }
 

@@ -68,6 +68,9 @@ public class ModuleIteractionLabelData : MonoBehaviour
             case "EnergyOnKillBonus":
             case "AttackSpeedUp":
             case "TowerDamageBonus":
+            case "StunChance":
+            case "FearChance":
+            case "RaiseChance":
                 return true;
         }
         return false;

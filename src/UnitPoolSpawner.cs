@@ -201,6 +201,10 @@ public class UnitPoolSpawner : MonoBehaviour
     if (isExitMove)
       unit.IsExitMove = true;
     yield return null;
+    // A hydra's child is made attackable before its spawn start puts up the black shield: it shows its element shield.
+    DefaultUnitVisual visual = unit.GetComponentInChildren<DefaultUnitVisual>();
+    if (unit.myTarget.EnabledToAttack && visual != null)
+      visual.SetShield(((UnitTarget)unit.myTarget).MyElement.EType);
     unit.SpawnEnd();
   }
 

@@ -85,18 +85,18 @@ public class UpgradePanel : MonoBehaviour {
   }
 
   /// <summary>
-  /// One line per bonus the upgrade gives.
+  /// One line per bonus the upgrade gives, as a percent (0.1 shows as +10%).
   /// </summary>
   private static string Describe(Upgrade upgrade) {
     var lines = new List<string>();
     if (upgrade.DamageBonus != 0) {
-      lines.Add(ScriptLocalization.Get("basis/basis_damage_title") + " +" + upgrade.DamageBonus);
+      lines.Add(ScriptLocalization.Get("basis/basis_damage_title") + " +" + (upgrade.DamageBonus * 100).ToString("0.##") + "%");
     }
     if (upgrade.AtkSpeedBonus != 0) {
-      lines.Add(ScriptLocalization.Get("basis/basis_atack_speed_title") + " +" + upgrade.AtkSpeedBonus);
+      lines.Add(ScriptLocalization.Get("basis/basis_atack_speed_title") + " +" + (upgrade.AtkSpeedBonus * 100).ToString("0.##") + "%");
     }
     if (upgrade.RangeBonus != 0) {
-      lines.Add(ScriptLocalization.Get("basis/basis_range_title") + " +" + upgrade.RangeBonus);
+      lines.Add(ScriptLocalization.Get("basis/basis_range_title") + " +" + (upgrade.RangeBonus * 100).ToString("0.##") + "%");
     }
     return string.Join("\n", lines);
   }

@@ -137,6 +137,8 @@ public class BattleJobsTests {
     UnitBase[] minions = Units().Where(u => u.MaxHP == 25).ToArray();
     Assert.Equal(2, minions.Length);
     Assert.All(minions, m => Assert.True(m.myTarget.EnabledToAttack && (m.transform.position - unit.transform.position).magnitude < 1.5f));
+    // Attackable at once, so they show their element shield, not the black one.
+    Assert.All(minions, m => Assert.False(m.GetComponentInChildren<DefaultUnitVisual>().transform.Find("BlackShield").gameObject.activeSelf));
   }
 
   [Fact]

@@ -57,6 +57,7 @@ public class DesignJobsTests {
 
     Host.Execute("click Design2");
     string upgrades = Host.Execute("show UpgradePanel");
+    Assert.Contains("Upgrade1: \"Damage +10%\"", upgrades);
     Assert.Contains("CostLabel: \"100\"", upgrades);
     Assert.Contains("LevelLabel: \"Level 1\"", upgrades);
     Host.Execute("call UpgradePanel BuyUpgrade 0");
@@ -179,5 +180,13 @@ public class DesignJobsTests {
     // AddOnCost is shown inverted: a positive cost is red.
     Assert.Contains("Cost: [ff5555]", window);
     Assert.Contains("CountLabel: \"x2\"", window);
+  }
+
+  [Fact]
+  public void J6_AChanceShowsAsAPercent() {
+    StartWith(0, new[] { "StunOnHit_1" });
+    Fit("Slot1", 1);
+    Host.Execute("call PrototypeConfigure InfoClick");
+    Assert.Contains("DescritpionLabel: \"Stun chance: [55ff55]10%\"", Host.Execute("show ModuleInteractionWindow"));
   }
 }
