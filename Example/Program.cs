@@ -11,8 +11,8 @@ using Object = UnityEngine.Object;
 
 public static class Program {
   public static void Main(string[] args) {
-    Host.Start();
-    Console.WriteLine("Ready. Commands: show [object], click <object>, call <object> <method> [argument], wait <seconds>, quit");
+    Host.Start(args.Length > 0 ? args[0] : null);
+    Console.WriteLine("Ready. Commands: show [object], click <object>, call <object> <method> [argument], wait <seconds>, axis <name> <value>, quit");
     string line;
     while ((line = Console.ReadLine()) != null) {
       if (line.Trim() == "quit") {
@@ -31,8 +31,9 @@ public static class Host {
   /// <summary>Seconds of frames run after each command, so scene loads and coroutines happen.</summary>
   public const float FramesAfterCommand = 0.1f;
 
-  /// <summary>Registers the menu (build index 0) and one battle scene per mission level, loads the menu.</summary>
-  public static void Start() {
+  /// <summary>Registers the menu (build index 0), one battle scene per mission level and the Samples
+  /// scene after them; loads the named scene (default the menu).</summary>
+  public static void Start(string scene = null) {
     SceneManager.RegisterScene("Menu", 0, MenuScene.Build);
     int index = 1;
     HashSet<string> levels = new HashSet<string>();
@@ -43,7 +44,8 @@ public static class Host {
       }
       SceneManager.RegisterScene(levelName, index++, () => BattleScene.Build(levelName));
     }
-    SceneManager.LoadScene(0);
+    SceneManager.RegisterScene("Samples", index, SamplesScene.Build);
+    SceneManager.LoadScene(scene ?? "Menu");
     Engine.Run(0.2f);
   }
 
@@ -72,10 +74,15 @@ public static class Host {
           }
           Engine.Run(seconds);
           return "waited " + seconds.ToString(CultureInfo.InvariantCulture) + " s";
+        case "axis":
+          float value = float.Parse(Arg(parts, 2, "axis <name> <value>"), CultureInfo.InvariantCulture);
+          Input.SetAxis(parts[1], value);
+          result = "axis " + parts[1] + " = " + value.ToString(CultureInfo.InvariantCulture);
+          break;
         case "quit":
           return string.Empty;
         default:
-          return "error: unknown command '" + parts[0] + "' (show, click, call, wait, quit)";
+          return "error: unknown command '" + parts[0] + "' (show, click, call, wait, axis, quit)";
       }
       Engine.Run(FramesAfterCommand);
       return result;

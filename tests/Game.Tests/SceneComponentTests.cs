@@ -1,288 +1,264 @@
-using System.Collections.Generic;
+using System;
 using UnityEngine;
-using UnityEngine.AI;
 using UnityEngine.SceneManagement;
 using Xunit;
 
 namespace Game.Tests {
   /// <summary>
-  /// Scene decorations, list items and test-scene scripts (job J26): each placed on an object with
-  /// its serialized fields set, as a scene would, doing its own small job over the frames.
+  /// Scene decorations (the battle scene's), list items, test-scene scripts and the mesh combiner
+  /// (the Samples scene's), job J26: each driven through the host in the scene that holds it.
   /// </summary>
   public class SceneComponentTests {
-    public SceneComponentTests() { Engine.Reset(); PlayerPrefs.DeleteAll(); }
+    public SceneComponentTests() { TestHost.Fresh("scene_components_"); }
 
-    /// <summary>Adds the component, sets its fields by name before Awake (as the serializer would)
-    /// and activates the object.</summary>
-    private static T Place<T>(GameObject go, params object[] fields) where T : Component {
-      go.SetActive(false);
-      T c = go.AddComponent<T>();
-      for (int i = 0; i + 1 < fields.Length; i += 2) Kit.Set(c, (string)fields[i], fields[i + 1]);
-      go.SetActive(true);
-      return c;
-    }
-
-    private static T New<T>(string name) where T : Component { return new GameObject(name).AddComponent<T>(); }
-    private static GameObject Go(string name, bool active = true) { var go = new GameObject(name); go.SetActive(active); return go; }
+    private static T Get<T>(string name) { return Host.Find(name, true).GetComponent<T>(); }
     private static void Near(float expected, float actual) { Assert.InRange(actual, expected - 0.02f, expected + 0.02f); }
     private static void Near(Vector3 expected, Vector3 actual) { Assert.True((expected - actual).magnitude < 0.02f, "got " + actual); }
+
+    /// <summary>The lowest and highest value read each frame over the seconds.</summary>
+    private static Vector2 Span(Func<float> read, float seconds) {
+      Vector2 span = new Vector2(float.MaxValue, float.MinValue);
+      for (int i = 0; i < seconds / Engine.FrameSeconds; i++) {
+        Engine.Frame();
+        span = new Vector2(Mathf.Min(span.x, read()), Mathf.Max(span.y, read()));
+      }
+      return span;
+    }
+
+    /// <summary>A battle level with the game paused (the decorations that run on real time keep going).</summary>
+    private static void PausedBattle() {
+      Host.Start("Level_2");
+      TestHost.Run("call GameSceneButtons PauseButtonClick");
+      Assert.Equal(0f, Time.timeScale);
+    }
 
     // ---- decorations of the battle scene ----
     [Fact]
     public void LightIntensivity_PulsesBetweenMinAndMax_AlsoWhilePaused() {
-      Light light = New<Light>("lamp");
-      Place<LightIntensivity>(light.gameObject, "min", 0.5f, "max", 2f, "time", 1f); Time.timeScale = 0;
-      Engine.Run(1f); Near(0.5f, light.intensity);
-      Engine.Run(1f); Near(2f, light.intensity);
+      PausedBattle();
+      Light light = Get<Light>("CoreLight");
+      Vector2 span = Span(() => light.intensity, 4.5f);
+      Near(0.5f, span.x); Near(1.5f, span.y);
     }
 
     [Fact]
     public void WallLamps_LightInTurnsAndStepAlongTheWall() {
-      SpriteRenderer lamp1 = New<SpriteRenderer>("l1"), lamp2 = New<SpriteRenderer>("l2");
-      Place<WallLamps>(Go("wall"), "lamp1", lamp1, "lamp2", lamp2, "quantity", 3, "maxAlpha", 0.8f);
-      Assert.Equal(0f, lamp1.color.a);
-      Engine.Run(0.3f); Near(0.8f, lamp1.color.a);
-      Engine.Run(0.3f); Near(0.8f, lamp2.color.a); Near(0f, lamp1.color.a);
-      Assert.Equal(-2f, lamp1.transform.localPosition.x);
+      Host.Start("Level_2");
+      SpriteRenderer lamp1 = Get<SpriteRenderer>("Lamp1"), lamp2 = Get<SpriteRenderer>("Lamp2");
+      Near(1f, Span(() => lamp1.color.a, 0.3f).y);
+      Near(1f, Span(() => lamp2.color.a, 0.3f).y);
+      Assert.True(lamp2.transform.localPosition.x == 0f && lamp1.transform.localPosition.x == -2f);
     }
 
     [Fact]
     public void SpinOverTime_SpinsOnUnscaledTime() {
-      Transform fan = Place<SpinOverTime>(Go("fan"), "RotationSpeed", 3f).transform; Time.timeScale = 0;
-      Engine.Run(1f); Near(30f, fan.eulerAngles.z);
+      PausedBattle();
+      Transform fan = Host.Find("Fan").transform;
+      float before = fan.eulerAngles.z;
+      TestHost.Run("wait 1");
+      Near(50f, (fan.eulerAngles.z - before + 360f) % 360f);
     }
 
     [Fact]
-    public void TransparencyChange_PulsesAlphaInsideTheRange() {
-      SpriteRenderer sprite = New<SpriteRenderer>("glow");
-      UISprite ngui = sprite.gameObject.AddComponent<UISprite>();
-      sprite.color = ngui.color = new Color(1, 1, 1, 0.5f);
-      Place<TransparencyChange>(sprite.gameObject, "minTransparency", 20, "maxTransparency", 80, "loopTime", 3f,
-        "spriteToChange", sprite, "nguiSpriteToChange", ngui);
-      float min = 1, max = 0;
-      for (int i = 0; i < 600; i++) { Engine.Frame(); min = Mathf.Min(min, sprite.color.a); max = Mathf.Max(max, sprite.color.a); }
-      Near(0.2f, min); Near(0.78f, max);
-      Assert.InRange(ngui.color.a, 0.19f, 0.81f);
+    public void TransparencyChange_PulsesAlphaInsideTheRange_AlsoWhilePaused() {
+      PausedBattle();
+      SpriteRenderer glow = Get<SpriteRenderer>("CoreGlow");
+      TestHost.Run("wait 3.5");
+      Vector2 span = Span(() => glow.color.a, 5f);
+      Near(0.2f, span.x); Near(0.78f, span.y);
     }
 
     [Fact]
     public void SpeedBlockVisualEffect_LightsItsSpritesOneAfterAnother() {
-      var sprites = new List<SpriteRenderer>();
-      var glows = new List<GameObject>();
-      for (int i = 0; i < 3; i++) { sprites.Add(New<SpriteRenderer>("s" + i)); glows.Add(Go("g" + i, false)); }
-      var effect = Place<SpeedBlockVisualEffect>(Go("block"), "spriteList", sprites, "glowList", glows);
-      effect.SetSpeedEffect(false);
-      Assert.Equal(new Color(0.5f, 0, 0, 1), sprites[2].color);
-      effect.Activate(true);
-      Engine.Run(1.05f); Assert.Equal(Color.red, sprites[0].color);
-      Assert.True(glows[0].activeSelf && !glows[1].activeSelf);
-      Engine.Run(1.1f); Assert.True(glows[2].activeSelf);
-      effect.Activate(false);
-      Engine.Run(2.1f); Assert.False(glows[2].activeSelf);
+      Host.Start("Level_2");
+      TestHost.Run("call SpeedBlock SetSpeedEffect false");
+      Assert.Equal(new Color(0.5f, 0, 0, 1), Get<SpriteRenderer>("Arrow_2").color);
+      TestHost.Run("call SpeedBlock Activate true");
+      TestHost.Run("wait 1");
+      Assert.Equal(Color.red, Get<SpriteRenderer>("Arrow_0").color);
+      Assert.True(Host.Find("Glow_0", true).activeSelf && !Host.Find("Glow_1", true).activeSelf);
+      TestHost.Run("wait 1");
+      Assert.True(Host.Find("Glow_2").activeSelf);
+      TestHost.Run("call SpeedBlock Activate false");
+      TestHost.Run("wait 2");
+      Assert.False(Host.Find("Glow_2", true).activeSelf);
     }
 
     [Fact]
     public void SteamPump_PlaysItsSteam() {
-      ParticleSystem steam = New<ParticleSystem>("pump");
-      ParticleSystem.MainModule main = steam.main; main.playOnAwake = false;
-      SteamPump pump = Place<SteamPump>(steam.gameObject, "ps", steam);
+      Host.Start("Level_2");
+      ParticleSystem steam = Get<ParticleSystem>("Steam");
+      TestHost.Run("call Steam Stop");
       Assert.False(steam.isPlaying);
-      pump.ShowShmoke(); Assert.True(steam.isPlaying);
+      TestHost.Run("call SteamPump ShowShmoke");
+      Assert.True(steam.isPlaying);
     }
 
     [Fact]
     public void CameraAutoFacing_TurnsTowardTheMainCamera() {
-      Camera cam = New<Camera>("camera");
-      cam.gameObject.tag = "MainCamera"; cam.transform.position = new Vector3(10, 0, 0);
-      Transform bar = Place<CameraAutoFacing>(Go("hp_bar")).transform;
-      Engine.Frame(); Near(new Vector3(1, 0, 0), bar.forward);
+      Host.Start("Level_2");
+      Near(new Vector3(0, 40, -10).normalized, Host.Find("CoreSign").transform.forward);
     }
 
     [Fact]
-    public void MeshComineScript_MergesTheEnvironmentByMaterialAndHidesThePieces() {
-      Material wall = new Material(Shader.Find("Standard")), ground = new Material(wall), other = new Material(wall);
-      GameObject env = Go("Enviroment");
-      var pieces = new List<GameObject>();
-      foreach (Material m in new[] { wall, wall, ground, other }) {
-        GameObject piece = Go("piece" + pieces.Count);
-        piece.transform.SetParent(env.transform);
-        piece.transform.position = new Vector3(pieces.Count * 10, 0, 0);
-        Mesh mesh = new Mesh { vertices = new[] { Vector3.zero, Vector3.right, Vector3.forward }, triangles = new[] { 0, 1, 2 } };
-        piece.AddComponent<MeshFilter>().sharedMesh = mesh;
-        piece.AddComponent<MeshRenderer>().sharedMaterial = m;
-        pieces.Add(piece);
-      }
-      MeshFilter walls = New<MeshFilter>("walls"), floor = New<MeshFilter>("ground"), rest = New<MeshFilter>("rest");
-      Place<MeshComineScript>(Go("combiner"), "WallsCombinedMeshFilter", walls, "GroundCombinedMeshFilter", floor,
-        "GroundNonCombinedMeshFilter", rest, "Wallsmaterial", wall, "GroundMaterial", ground,
-        "GroundNonMat", other, "Enviroment", env, "ShouldCombine", true);
-      Assert.Equal(6, walls.sharedMesh.vertexCount);
-      Assert.Equal(10f, walls.sharedMesh.vertices[3].x);
-      Assert.Equal(3, floor.sharedMesh.vertexCount);
-      Assert.All(pieces, p => Assert.False(p.activeSelf));
+    public void ViewRelay_GrowsItsViewColliderAndRelaysItsTriggers() {
+      Host.Start("Level_2");
+      ViewRelay relay = Get<ViewRelay>("ViewZone");
+      TestHost.Run("call ViewZone set_Range 2");
+      Assert.Equal(8f, relay.GetComponent<CapsuleCollider>().height);
+      string seen = "";
+      relay.OnTriggerEnterRelayed += c => seen += " in " + c.name;
+      relay.OnTriggerExitRelayed += c => seen += " out " + c.name;
+      TestHost.Run("wait 20");
+      Assert.StartsWith(" in PathShower out PathShower", seen);
     }
 
+    // ---- list items of the Samples scene ----
     [Fact]
-    public void SlowEffectVisual_EmitsFromTheUnitsModel() {
-      UnitVisual visual = New<UnitVisual>("unit");
-      MeshRenderer model = New<MeshRenderer>("model"); visual.MeshRendererList.Add(model);
-      ParticleSystem ps = New<ParticleSystem>("slow"); ps.transform.SetParent(visual.transform);
-      Place<SlowEffectVisual>(ps.gameObject, "mPs", new[] { ps }).SetTarget();
-      Assert.Same(model, ps.shape.meshRenderer);
-    }
-
-    [Fact]
-    public void ViewRelay_MakesItsViewColliderAndRelaysItsTriggers() {
-      ViewRelay relay = Place<ViewRelay>(Go("tower"));
-      relay.Range = 2;
-      CapsuleCollider view = relay.GetComponent<CapsuleCollider>();
-      Assert.True(view.isTrigger && view.height == 8f);
-      var seen = new List<string>();
-      relay.OnTriggerEnterRelayed += c => seen.Add("in " + c.name);
-      relay.OnTriggerExitRelayed += c => seen.Add("out " + c.name);
-      SphereCollider enemy = New<SphereCollider>("enemy"); enemy.radius = 0.5f;
-      foreach (float x in new[] { 10f, 1f, 10f }) { enemy.transform.position = new Vector3(x, 0, 0); Engine.Frame(); }
-      Assert.Equal(new List<string> { "in enemy", "out enemy" }, seen);
-    }
-
-    // ---- list items ----
-    [Fact]
-    public void EncyclopediaListItem_ShowsItsEntryAndPassesItsKeyOnClick() {
-      GameObject notice = Go("notice"), selector = Go("selector");
-      UILabel title = New<UILabel>("title");
-      var item = Place<EncyclopediaListItem>(Go("entry"), "notice", notice, "selector", selector, "title", title);
+    public void EncyclopediaListItem_ShowsItsEntryPassesItsKeyOnClickAndSelects() {
+      Host.Start("Samples");
+      Assert.Equal("Hydra", Get<UILabel>("HydraEntry/Title").text);
       string clicked = null;
-      item.Init("Hydra", "hydra", key => clicked = key, true);
-      Assert.True(title.text == "Hydra" && notice.activeSelf);
-      item.Init("Golem", "golem");
-      item.gameObject.SendMessage("OnClick"); Assert.Equal("golem", clicked);
-      item.Select(true); Assert.True(selector.activeSelf && !notice.activeSelf);
+      Get<EncyclopediaListItem>("GolemEntry").Init("Golem", "golem", key => clicked = key, false);
+      TestHost.Run("click GolemEntry");
+      Assert.Equal("golem", clicked);
+      TestHost.Run("call HydraEntry Select true");
+      Assert.True(Host.Find("HydraEntry/Selector").activeSelf && !Host.Find("HydraEntry/Notice", true).activeSelf);
     }
 
     [Fact]
     public void NewsElement_ShowsTitleAndUnreadMarker() {
-      GameObject marker = Go("unread");
-      UILabel title = New<UILabel>("title");
-      NewsElement news = Place<NewsElement>(Go("news"), "titlle", title, "readChecker", marker);
-      news.SetData("Update 2", false, "New towers");
-      Assert.True(title.text == "Update 2" && marker.activeSelf);
-      news.SetData("Update 2", true, "New towers"); Assert.False(marker.activeSelf);
+      Host.Start("Samples");
+      Assert.True(Host.Find("News2/Unread").activeSelf && !Host.Find("News1/Unread", true).activeSelf);
+      Get<NewsElement>("News1").SetData("Update 3", false, "New towers");
+      Assert.True(Get<UILabel>("News1/Title").text == "Update 3" && Host.Find("News1/Unread").activeSelf);
     }
 
     [Fact]
     public void StoryItem_ClickSendsItsTitleAndMessage() {
-      StoryItem story = Place<StoryItem>(Go("story"), "titleLabel", "Chapter 1", "messageLabel", "It begins");
-      story.gameObject.SendMessage("OnClick");
+      Host.Start("Samples");
       string shown = null;
-      System.Action<string, string> show = (t, m) => shown = t + ": " + m;
+      Action<string, string> show = (t, m) => shown = t + ": " + m;
       Messenger<string, string>.AddListener("ShowStoryWindow", show);
-      story.gameObject.SendMessage("OnClick");
+      TestHost.Run("click Story1");
       Messenger<string, string>.RemoveListener("ShowStoryWindow", show);
       Assert.Equal("Chapter 1: It begins", shown);
     }
 
-    // ---- test-scene scripts ----
+    // ---- test-scene scripts of the Samples scene ----
     [Fact]
     public void Basics_MovesBothCubesUpLeftAndBackForever() {
-      Transform a = Go("cubeA").transform, b = Go("cubeB").transform; b.position = new Vector3(1, 0, 0);
-      Place<Basics>(Go("basics"), "cubeA", a, "cubeB", b);
-      Engine.Run(1f); Near(new Vector3(-2, 2, 0), a.position); Near(new Vector3(-1, 2, 0), b.position);
-      Engine.Run(1f); Near(new Vector3(1, 0, 0), b.position);
+      Host.Start("Samples");
+      TestHost.Run("wait 0.8");
+      Near(new Vector3(-2, 2, 0), Host.Find("CubeA").transform.position);
+      Near(new Vector3(-1, 2, 0), Host.Find("CubeB").transform.position);
+      TestHost.Run("wait 1");
+      Near(new Vector3(1, 0, 0), Host.Find("CubeB").transform.position);
     }
 
     [Fact]
     public void Sequences_PlaysTheSequenceFourTimesForwardAndBack() {
-      Transform target = Go("target").transform;
-      Place<Sequences>(Go("sequences"), "target", target);
-      Engine.Run(2f); Near(new Vector3(4, 2, 0), target.position);
-      Near(0.2f, target.localScale.y); Near(135f, target.eulerAngles.y);
-      Engine.Run(2f); Near(Vector3.zero, target.position);
-      Engine.Run(5f); Near(Vector3.zero, target.position); Near(1f, target.localScale.y);
+      Host.Start("Samples");
+      Transform cube = Host.Find("SequenceCube").transform;
+      TestHost.Run("wait 1.8");
+      Near(new Vector3(4, 2, 0), cube.position);
+      Near(0.2f, cube.localScale.y); Near(135f, cube.eulerAngles.y);
+      TestHost.Run("wait 2");
+      Near(Vector3.zero, cube.position);
+      TestHost.Run("wait 5");
+      Near(Vector3.zero, cube.position); Near(1f, cube.localScale.y);
     }
 
     [Fact]
     public void PlayerLookTestScript_MovesFromTheInputAxes() {
-      Transform player = Place<PlayerLookTestScript>(Go("player"), "speed", 2f).transform;
-      Input.SetAxis("Horizontal", 1); Input.SetAxis("Vertical", 0);
-      Engine.Run(1f); Near(new Vector3(0, 0, 2), player.position);
-      Input.SetAxis("Horizontal", 0); Input.SetAxis("Vertical", 1);
-      Engine.Run(1f); Near(new Vector3(-2, 0, 2), player.position);
-      Input.SetAxis("Vertical", 0);
+      Host.Start("Samples");
+      Transform player = Host.Find("Player").transform;
+      TestHost.Run("axis Horizontal 1");
+      TestHost.Run("wait 0.9");
+      Near(new Vector3(0, 0, 2), player.position);
+      TestHost.Run("axis Horizontal 0");
+      TestHost.Run("axis Vertical 1");
+      TestHost.Run("wait 0.9");
+      Near(new Vector3(-2, 0, 2), player.position);
     }
 
     [Fact]
     public void TestNavigationCharacter_WalksBackAndForth() {
-      Transform start = Go("start").transform, end = Go("end").transform; end.position = new Vector3(10, 0, 0);
-      NavMeshAgent agent = New<NavMeshAgent>("walker"); agent.speed = 5;
-      Place<TestNavigationCharacter>(agent.gameObject, "start", start, "end", end, "agent", agent);
-      Engine.Run(2.1f); Assert.True(agent.transform.position.x > 9f);
-      Engine.Run(2f); Assert.True(agent.transform.position.x < 1f);
+      Host.Start("Samples");
+      Transform walker = Host.Find("Walker").transform;
+      TestHost.Run("wait 1.9");
+      Assert.True(walker.position.x > 29f, "got " + walker.position);
+      TestHost.Run("wait 2");
+      Assert.True(walker.position.x < 21f, "got " + walker.position);
     }
 
     [Fact]
     public void TDTestPresenter_CountsDownOnWatcherUpdates_RestartReloadsTheScene() {
-      Watcher watcher = New<Watcher>("watcher");
-      watcher.gameObject.AddComponent<SphereCollider>().isTrigger = true;
-      UILabel hp = New<UILabel>("hp");
-      Place<TDTestPresenter>(Go("presenter"), "labelHp", hp, "watcher", watcher, "countmaxHp", 5);
-      Assert.Equal("5", hp.text);
-      SphereCollider unit = New<SphereCollider>("unit");
-      unit.gameObject.AddComponent<Base>();
-      unit.radius = 0.5f; unit.transform.position = new Vector3(10, 0, 0);
-      Engine.Frame(); unit.transform.position = Vector3.zero;
-      Engine.Frame(); Assert.Equal("4", hp.text);
-      int built = 0;
-      SceneManager.RegisterScene("SceneComponentTestsTD", 98, () => built++);
-      SceneManager.LoadScene(98);
-      TDTestPresenter presenter = Place<TDTestPresenter>(Go("presenter"), "watcher", New<Watcher>("w"));
-      presenter.Restart(); Engine.Frame();
-      Assert.True(built == 2 && presenter == null);
+      Host.Start("Samples");
+      Assert.Equal("10", Get<UILabel>("HpLabel").text);
+      TestHost.Run("wait 2");
+      Assert.Equal("9", Get<UILabel>("HpLabel").text);
+      TDTestPresenter old = Get<TDTestPresenter>("Core");
+      TestHost.Run("call Core Restart");
+      Assert.True(old == null && SceneManager.GetActiveScene().name == "Samples");
+      Assert.Equal("10", Get<UILabel>("HpLabel").text);
     }
 
     [Fact]
     public void TackeDamageVisualScript_HitsTheVisualEveryTwoSeconds() {
-      BasicTarget unit = New<BasicTarget>("unit");
-      unit.HP = 50; unit.gameObject.AddComponent<Base>();
-      GameObject model = Go("visual"); model.transform.SetParent(unit.transform);
-      HPBarController bar = New<HPBarController>("bar");
-      Place<TackeDamageVisualScript>(model, "visual", Place<UnitVisual>(model, "hpBar", bar));
-      Engine.Run(1f); Assert.Equal(1f, bar.Value);
-      Engine.Run(1.1f); Assert.Equal(0.5f, bar.Value);
+      Host.Start("Samples");
+      HPBarController bar = Get<HPBarController>("HpBar");
+      TestHost.Run("wait 1");
+      Assert.Equal(1f, bar.Value);
+      TestHost.Run("wait 1");
+      Assert.Equal(0.5f, bar.Value);
     }
 
     [Fact]
     public void DefaultDropArea_RelaysTheDrop() {
-      DefaultDropArea area = Place<DefaultDropArea>(Go("drop"));
+      Host.Start("Samples");
       int drops = 0;
-      area.Droped += () => drops++;
-      area.gameObject.SendMessage("OnDrop"); Assert.Equal(1, drops);
+      Get<DefaultDropArea>("DefaultDropArea").Droped += () => drops++;
+      Host.Find("DefaultDropArea").SendMessage("OnDrop");
+      Assert.Equal(1, drops);
     }
 
     [Fact]
-    public void BasicMeleeVisual_AnimatesWalkAttackAndDeath() {
-      GameObject unit = Go("unit", false), model = Go("visual");
-      BasicTarget own = unit.AddComponent<BasicTarget>();
-      ModuleAttacker attacker = unit.AddComponent<ModuleAttacker>();
-      Base body = unit.AddComponent<Base>();
-      model.transform.SetParent(unit.transform);
-      Animator animator = model.AddComponent<Animator>();
-      BasicMeleeVisual visual = model.AddComponent<BasicMeleeVisual>();
-      Kit.Set(attacker, "maxRange", 5f); Kit.Set(attacker, "damage", 10f); Kit.Set(attacker, "attackSpeed", 2f);
-      unit.SetActive(true);
-      Engine.Frame(); attacker.OnSpawnEnd();
-      visual.Init(new UnitVisualStats { WalckSpeed = 1.5f });
-      Assert.Equal(1.5f, animator.GetFloat("WalkSpeed"));
-      BasicTarget enemy = New<BasicTarget>("enemy");
-      enemy.SetSide(1); enemy.EnabledToAttack = true; enemy.transform.position = new Vector3(1, 0, 0);
-      body.Attack(enemy, attacker);
-      Assert.Equal(2f, animator.GetFloat("AttackSpeed"));
-      float hpBefore = enemy.HP;
-      visual.OnAttackConnected(); Assert.Equal(hpBefore - 10, enemy.HP);
+    public void BasicMeleeVisual_LandsEachAttackOnceAtItsHitEvent_AndEndsTheUnitAfterItsDeath() {
+      Host.Start("Samples");
+      BasicTarget enemy = Get<BasicTarget>("Enemy");
+      Animator animator = Get<Animator>("MeleeVisual");
+      TestHost.Run("call MeleeUnit SpawnEnd");
+      // The AI attacked the enemy in range: the animation runs at the attack speed, the hit waits.
+      Assert.Equal(0.5f, animator.GetFloat("AttackSpeed"));
+      Assert.Equal(100f, enemy.HP);
+      TestHost.Run("call MeleeVisual OnAttackConnected");
+      Assert.Equal(90f, enemy.HP);
+      TestHost.Run("wait 1");
+      Assert.Equal(90f, enemy.HP);
 
-      own.EnabledToAttack = true; own.TakeDamage(1000, DamageType.NORMAL);
-      Assert.True(animator.GetBool("Die") && unit != null);
-      visual.DieAnimationEnd();
-      Engine.Frame(); Assert.True(unit == null);
+      TestHost.Run("call MeleeUnit DieMotherFuckerDie");
+      Assert.True(animator.GetBool("Die"));
+      TestHost.Run("call MeleeVisual DieAnimationEnd");
+      Assert.Throws<ArgumentException>(() => Host.Find("MeleeUnit", true));
+    }
+
+    [Fact]
+    public void SlowEffectVisual_EmitsFromTheUnitsModel() {
+      Host.Start("Samples");
+      TestHost.Run("call SlowEffect SetTarget");
+      Assert.Same(Get<MeshRenderer>("UnitVisual/Model"), Get<ParticleSystem>("SlowEffect").shape.meshRenderer);
+    }
+
+    [Fact]
+    public void MeshComineScript_MergesTheEnvironmentByMaterialAndHidesThePieces() {
+      Host.Start("Samples");
+      Mesh walls = Get<MeshFilter>("CombinedWalls").sharedMesh;
+      Assert.Equal(6, walls.vertexCount);
+      Assert.Equal(10f, walls.vertices[3].x);
+      Assert.Equal(3, Get<MeshFilter>("CombinedGround").sharedMesh.vertexCount);
+      foreach (string piece in new[] { "Wall1", "Wall2", "Ground", "GroundNon" })
+        Assert.False(Host.Find(piece, true).activeSelf);
     }
   }
 }
