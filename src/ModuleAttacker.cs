@@ -31,6 +31,10 @@ public class ModuleAttacker : MonoBehaviour, IAttacker
     private TowerBase tower;
     private ElementType element = ElementType.None;
     private TowerAttackVisual visual;
+    /// <summary>
+    /// A melee visual takes the hit from AttackStartEvent and lands it at its animation's hit event.
+    /// </summary>
+    private BasicMeleeVisual meleeVisual;
 
     private Action<TowerBase, ITarget, float, float> onHit;
     private Action<TowerBase, ITarget, float> onHitBuff;
@@ -89,6 +93,7 @@ public class ModuleAttacker : MonoBehaviour, IAttacker
     private void Awake()
     {
         visual = GetComponentInChildren<TowerAttackVisual>();
+        meleeVisual = GetComponentInChildren<BasicMeleeVisual>();
     }
 
     /// <summary>
@@ -190,8 +195,7 @@ public class ModuleAttacker : MonoBehaviour, IAttacker
         if (AttackStartEvent != null)
             AttackStartEvent(this, target.GlobalPosition, target, onAttackConnected);
 
-        // A melee visual takes the hit from AttackStartEvent and lands it at its animation's hit event.
-        if (visual == null ? GetComponentInChildren<BasicMeleeVisual>() == null : !visual.Shoot(target, element, aoeRange, AttackDelay, onAttackConnected))
+        if (visual == null ? meleeVisual == null : !visual.Shoot(target, element, aoeRange, AttackDelay, onAttackConnected))
             onAttackConnected(0, 1, Vector3.zero);
     }
 

@@ -89,15 +89,15 @@ public class UpgradePanel : MonoBehaviour {
   /// </summary>
   private static string Describe(Upgrade upgrade) {
     var lines = new List<string>();
-    if (upgrade.DamageBonus != 0) {
-      lines.Add(ScriptLocalization.Get("basis/basis_damage_title") + " +" + (upgrade.DamageBonus * 100).ToString("0.##") + "%");
-    }
-    if (upgrade.AtkSpeedBonus != 0) {
-      lines.Add(ScriptLocalization.Get("basis/basis_atack_speed_title") + " +" + (upgrade.AtkSpeedBonus * 100).ToString("0.##") + "%");
-    }
-    if (upgrade.RangeBonus != 0) {
-      lines.Add(ScriptLocalization.Get("basis/basis_range_title") + " +" + (upgrade.RangeBonus * 100).ToString("0.##") + "%");
-    }
+    AddBonus(lines, "basis/basis_damage_title", upgrade.DamageBonus);
+    AddBonus(lines, "basis/basis_atack_speed_title", upgrade.AtkSpeedBonus);
+    AddBonus(lines, "basis/basis_range_title", upgrade.RangeBonus);
     return string.Join("\n", lines);
+  }
+
+  private static void AddBonus(List<string> lines, string titleTerm, float bonus) {
+    if (bonus != 0) {
+      lines.Add(ScriptLocalization.Get(titleTerm) + " +" + (bonus * 100).ToString("0.##") + "%");
+    }
   }
 }
