@@ -125,7 +125,7 @@ public class AOEDamageOnKill : AOEOnKillModule
                 || module is SlowOnHit || module is StunOnHit || module is KnockBackOnHit)
             {
                 effectsString += (!string.IsNullOrEmpty(effectsString) ? "\n" : string.Empty) +
-                                 "|AOEStunOnKill|" + module.GetType();
+                                 "|AOEDamageOnKill|" + module.GetType();
             }
 
 

@@ -111,7 +111,7 @@ public abstract class AOEOnKillModule : ModulePrototype
                 };
             }
 
-            if (module is KnockBackOnHit && !added.Contains(typeof(AOEKnockBackOnKill)))
+            if (module is KnockBackOnHit && !added.Exists(typeof(AOEKnockBackOnKill).IsAssignableFrom))
             {
                 resultAction += (myTB, myKillT, myT, myModifier) =>
                 {

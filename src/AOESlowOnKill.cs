@@ -67,13 +67,13 @@ public class AOESlowOnKill : AOEOnKillModule
             if (module is PercentDamage || module is Infest || module is Fear)
             {
                 effectsString += (!string.IsNullOrEmpty(effectsString) ? "\n" : string.Empty) +
-                                 "|AOEStunOnKill|" + module.GetType();
+                                 "|AOESlowOnKill|" + module.GetType();
             }
 
             if (module is StunOnHit || module is KnockBackOnHit)
             {
                 effectsString += (!string.IsNullOrEmpty(effectsString) ? "\n" : string.Empty) +
-                                 "|AOEStunOnKill|" + module.GetType();
+                                 "|AOESlowOnKill|" + module.GetType();
             }
 
 

@@ -58,9 +58,9 @@ public class AOEStunOnKill : AOEOnKillModule
             if (module.GetType() == typeof(StunOnHit))
             {
                 baseDurationString += ":" + StunOnHitBonus[module.level - 1] +
-                                      "|AOEStunOnKill";
+                                      "|StunOnHit";
                 actualDuration += StunOnHitBonus[module.level - 1];
-                modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(SlowOnHit), true));
+                modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(StunOnHit), true));
             }
 
 

@@ -102,6 +102,8 @@ public class ModuleIteractionLabelData : MonoBehaviour
     public void Init( string dataTmp )
     {
         IsFree = false;
+        // A fill still running from an earlier Init would write its old values into the slots.
+        StopAllCoroutines();
         // Spaces are stripped before the separators are counted.
         dataTmp = dataTmp.Replace( " ", string.Empty );
         HideAll();
@@ -178,7 +180,8 @@ public class ModuleIteractionLabelData : MonoBehaviour
                 if ( isPercent( data[ 0 ] ) )
                     fl *= 100;
 
-                countsLabel[ i - 2 ].text = ( fl >= 0 ? "[55ff55]+" : redString ) + fl + ( isPercent( data[ 0 ] ) ? "%" : " " );
+                countsLabel[ i - 2 ].text = ( ( fl >= 0 ) != isInvert( data[ 0 ] ) ? greenString : redString ) + ( fl >= 0 ? "+" : string.Empty )
+                                            + fl + ( isPercent( data[ 0 ] ) ? "%" : " " );
                 bgSprite[ i - 2 ].spriteName = dopData[ 1 ];
                 countsLabel[ i - 2 ].gameObject.SetActive( true );
                 bgSprite[ i - 2 ].gameObject.SetActive( true );

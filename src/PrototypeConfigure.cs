@@ -271,7 +271,8 @@ public class PrototypeConfigure : MonoBehaviour
     /// </summary>
     public void InfoClick()
     {
-        if (tempIndex != -1)
+        // An empty slot has no module to describe.
+        if (tempIndex != -1 && listModules[tempIndex].module != null)
         {
             prototypes.Clear();
             foreach (ModuleItemView item in listModules)

@@ -46,17 +46,13 @@ public class PrototypeItemView : MonoBehaviour
     {
         this.prototypeScene = scene;
         this.index = index;
-        // A null argument keeps the previously assigned design. The calls below still use the
-        // argument itself, not the stored field.
-        if (prototype != null)
-        {
-            this.prototype = prototype;
-        }
+        // A null argument leaves the tile empty, as its slot is.
+        this.prototype = prototype;
         baseSprite.spriteName = MyAssetStaticManager.GetSpriteName(prototype);
         titleLabel.text = string.Empty;
         UpdateElement();
         SetModules();
-        titleLabel.text = MyAssetStaticManager.GetTitleBasis(prototype.MyBasis);
+        titleLabel.text = MyAssetStaticManager.GetTitleBasis(prototype?.MyBasis);
     }
 
     public void DeSelectModules()

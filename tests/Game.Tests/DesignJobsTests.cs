@@ -163,6 +163,10 @@ public class DesignJobsTests {
     // No slot chosen yet: nothing to show.
     Host.Execute("call PrototypeConfigure InfoClick");
     Assert.StartsWith("error", Host.Execute("show ModuleInteractionWindow"));
+    // An empty slot chosen: nothing to show either.
+    Host.Execute("click Slot1");
+    Assert.StartsWith("called", Host.Execute("call PrototypeConfigure InfoClick"));
+    Assert.StartsWith("error", Host.Execute("show ModuleInteractionWindow"));
 
     Fit("Slot1", 2); // CriticalStrike 2
     Fit("Slot2", 1); // DamageUp 1

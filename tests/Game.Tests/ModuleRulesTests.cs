@@ -175,7 +175,7 @@ namespace Game.Tests
             ((Action<TowerStats>)effect)(ts);
 
             Assert.Equal("DamageUp\nDamageIncrease:0.25:0.2|DamageHeatUp:0.1|DamageUp\n\n\n", desc);
-            Assert.Equal(new[] { (typeof(DamageHeatUp), typeof(DamageHeatUp), true) }, Rel(rel));
+            Assert.Equal(new[] { (typeof(DamageUp), typeof(DamageHeatUp), true) }, Rel(rel));
             Assert.Equal(155f, ts.Damage, 3);
         }
 
@@ -188,7 +188,7 @@ namespace Game.Tests
             var ts = new TowerStats { Range = 10 };
             ((Action<TowerStats>)effect)(ts);
 
-            Assert.Equal(new[] { (typeof(AOEUp), typeof(AOEUp), true) }, Rel(rel));
+            Assert.Equal(new[] { (typeof(RangeUp), typeof(AOEUp), true) }, Rel(rel));
             Assert.Equal(13f, ts.Range, 3);
         }
 
@@ -308,7 +308,7 @@ namespace Game.Tests
             Assert.Equal(1, lines.Count(l => l == "|AOEDamageOnKill|EnergyOnKill"));
             Assert.Contains("|AOEDamageOnKill|LivesUpOnKill", lines);
             Assert.Contains("|AOEDamageOnKill|RaiseDead", lines);
-            Assert.Contains("|AOEStunOnKill|SlowOnHit", lines);
+            Assert.Contains("|AOEDamageOnKill|SlowOnHit", lines);
             Assert.Equal(new[] { (typeof(AOEDamageOnKill), typeof(DamageUp), true) }, Rel(rel));
         }
 
