@@ -467,11 +467,13 @@ public class Base : MonoBehaviour, IBaseControl, IBaseInfo
     public void Init(BaseStats stats, ObjectType type, string ObjectId)
     {
         _myObjectType = type;
+        if (myMovement != null)
+            myMovement.ObjectType = type;
         _myRace = stats.MyRace;
         _objectId = ObjectId;
         _timeMax = stats.TimeMax;
         _hasFly = stats.HasFly;
-        rangeOfView = stats.RangeOfView;
+        RangeOfView = stats.RangeOfView;
         _level = stats.Level;
     }
     /// <summary>
@@ -597,8 +599,8 @@ public class Base : MonoBehaviour, IBaseControl, IBaseInfo
         myAttackers = GetComponentsInChildren<IAttacker>();
         mySpawner = GetComponent<ISpawner>();
         myAI = GetComponent<IUnitAI>();
-        // The movement gets the serialized object type. A later Init call changes _myObjectType
-        // but does not push it here again.
+        myNavAgent = GetComponent<NavMeshAgent>();
+        // The movement gets the serialized object type; a later Init call pushes its own type.
         if (myMovement != null)
             myMovement.ObjectType = MyObjectType;
         //Если это юнит с AI
@@ -912,9 +914,8 @@ public class Base : MonoBehaviour, IBaseControl, IBaseInfo
             foreach (var a in myAttackers)
                 d += a.DPS;
 
-            // Returns the average per attacker, not the sum. With zero attackers the result is 0/0
-            // in float, which is NaN.
-            return d / myAttackers.Length;
+            // The sum over all attackers; 0 without any.
+            return d;
         }
     }
 

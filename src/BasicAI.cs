@@ -166,7 +166,10 @@ public class BasicAI : MonoBehaviour, IUnitAI
     /// </summary>
     private void OnDestroy()
     {
-        if (myAttackers.Length > 0)
+        // The held target outlives this component, so its death must not call back here.
+        if (currTarget != null)
+            currTarget.DieStartEvent -= CurrTargetDie;
+        if (myAttackers != null && myAttackers.Length > 0)
         {
             for (int i = 0; i < myAttackers.Length; ++i)
             {
@@ -376,9 +379,11 @@ public class BasicAI : MonoBehaviour, IUnitAI
         else
         {
             state = StateOfAI.DISABLE;
-            // Unsubscribes from the target's death while leaving currTarget set.
+            // Unsubscribes from the target's death and drops it, so a later switch-on picks a
+            // target anew.
             if (currTarget != null)
                 currTarget.DieStartEvent -= CurrTargetDie;
+            currTarget = null;
             if (myMovement != null)
                 myMovement.StopMovement();
             if (mySpawner != null)

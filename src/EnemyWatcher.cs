@@ -49,6 +49,10 @@ public class EnemyWatcher : MonoBehaviour
 
     public void OnDestroy()
     {
+        if (watcher != null)
+        {
+            watcher.UnitsUpdated -= UnitsUpdated;
+        }
         Messenger<int>.RemoveListener("set_max_soul", SetMaxSoul);
         Messenger.RemoveListener("add_extra_soul", AddExtraSoul);
         Messenger<int, bool>.RemoveListener("new_wave_complite", NewWaveComplite);
@@ -106,10 +110,11 @@ public class EnemyWatcher : MonoBehaviour
         {
             return;
         }
-        // Loss case: the event reports 0 left but does not set gameEnd, so further deaths can
-        // broadcast it again.
+        // Loss case: the event reports 0 left. gameEnd is set first, as for a win, so it is
+        // reported once.
         if (MaxSoul <= SoulCollect)
         {
+            gameEnd = true;
             Messenger<int, int>.Broadcast("end_game_event", MaxSoul, 0);
         }
         else if ((unitsSpawnCoun <= 0) && waveComplite )

@@ -35,6 +35,8 @@ public class GaussTowerCharge : MonoBehaviour
         o1.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
         o2.transform.localScale = new Vector3(0.1f, 0.1f, 0.1f);
 
+        // A charge still running would stop the new sparks early.
+        StopAllCoroutines();
         StartCoroutine(ChargeCorotine(time));
     }
 

@@ -205,7 +205,7 @@ public class RocketTowerProjectile : MonoBehaviour
                 }
             }
 
-            transform.Translate(transform.TransformDirection(Vector3.forward) * speed * Time.deltaTime);
+            transform.Translate(Vector3.forward * speed * Time.deltaTime);
         }
     }
 

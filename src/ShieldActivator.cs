@@ -14,6 +14,7 @@ public class ShieldActivator : MonoBehaviour
     [SerializeField] UnitTarget myTarget;
 
     private bool hasDoneEffect;
+    private System.Action<IBaseControl, bool> unitPassed;
 
     float radius = 20;
     /// <summary>
@@ -115,7 +116,7 @@ public class ShieldActivator : MonoBehaviour
         // The UnitPassed handler is subscribed only when OnEnable falls inside the active phase.
         if (ShieldGeneratorIsActive)
         {
-            watcher.UnitPassed += (ub, passed) => 
+            watcher.UnitPassed += unitPassed = (ub, passed) => 
             {
                 if (passed && ub is UnitBase)
                 {
@@ -127,6 +128,7 @@ public class ShieldActivator : MonoBehaviour
 
     private void OnDisable()
     {
+        watcher.UnitPassed -= unitPassed;
         watcher.Clear();
     }
 }

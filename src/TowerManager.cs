@@ -15,6 +15,7 @@ public class TowerManager : MonoBehaviour
     private float delta = 1;
     private float timeToAnimate = 0.3f;
     private float sellTime = 45;
+    private Tween hideTween;
     // Use this for initialization
     private void Awake()
     {
@@ -55,8 +56,8 @@ public class TowerManager : MonoBehaviour
         if (towerBase != null)
         {
             // A repeat click on the selected tower only refreshes it and does not fade the panel
-            // in again.
-            if(saveTower == towerBase)
+            // in again, unless the panel is fading out.
+            if(saveTower == towerBase && hideTween == null)
             {
                 view.Init(towerBase);
                 saveTower.SelectTower(true);
@@ -106,6 +107,10 @@ public class TowerManager : MonoBehaviour
     {
         if (saveTower != null)
         {
+            // A fade-out still running would close the panel just shown.
+            if (hideTween != null)
+                hideTween.Kill();
+            hideTween = null;
             myWidget.alpha = 0;
             view.Init(saveTower);
             gameObject.SetActive(true);
@@ -132,8 +137,11 @@ public class TowerManager : MonoBehaviour
         {
             saveTower.SelectTower(false);
         }
-        DOTween.To(() => myWidget.alpha, x => myWidget.alpha = x, 0, timeToAnimate).
+        if (hideTween != null)
+            hideTween.Kill();
+        hideTween = DOTween.To(() => myWidget.alpha, x => myWidget.alpha = x, 0, timeToAnimate).
         SetUpdate(true).OnComplete(() => {
+            hideTween = null;
             view.Hide();
             // The selection is cleared only once the fade ends, so Update keeps refreshing the
             // panel until then.

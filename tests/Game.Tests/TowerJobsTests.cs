@@ -101,6 +101,21 @@ public class TowerJobsTests {
   }
 
   [Fact]
+  public void RocketFliesAlongItsOwnForwardBeforeHoming() {
+    StartBattle(0);
+    Run("call GameSceneButtons ForceButtonClick");
+    Assert.True(RunUntil(() => Units().Length > 0, 10));
+    GameObject copy = UnityEngine.Object.Instantiate(Host.Find("RocketProjectile", true));
+    copy.SetActive(true);
+    Transform start = new GameObject("Start").transform;
+    start.rotation = Quaternion.Euler(0, 90, 0);
+    copy.GetComponent<RocketTowerProjectile>().Init(Units()[0].myTarget, ElementType.None, start);
+    Engine.Frame();
+    Vector3 moved = copy.transform.position - start.position;
+    Assert.True(moved.x > 0 && Mathf.Abs(moved.z) < 0.001f, moved.ToString());
+  }
+
+  [Fact]
   public void TowerPanelShowsStatsUpgradesAndSells() {
     StartBattle(0);
     Build(1, 1);
