@@ -190,7 +190,6 @@ public class GiftByLevelView : PanelView
 			MissionManager.Link.SetFirstMission ();
 			StatisticsManager.Link.GAMES_PLAYED++;
 			StartCoroutine (LoadLevelWithProgress(FirstSceneName));
-			SceneManager.LoadScene(FirstSceneName);
 		}
 	}
 
@@ -203,7 +202,7 @@ public class GiftByLevelView : PanelView
 	public bool checkUpdate()
 	{
 		string updateVersion = PlayerPrefs.GetString (up, "1");
-		return updateVersion != "1" || updateVersion != updateVersionFild;
+		return updateVersion != "1" && updateVersion != updateVersionFild;
 	}
 
 	/// <summary>
@@ -403,8 +402,8 @@ public class GiftByLevelView : PanelView
 			if (listBasis [0] != null) 
 			{
 				SetBasis (listBasis [0]);
-				listBasis.Remove (listBasis [0]);
 			}
+			listBasis.RemoveAt (0);
 			return;
 		}
 

@@ -60,6 +60,7 @@ public class MainMenuController : MonoBehaviour
 	{
 		Messenger<PANEL_TYPE>.RemoveListener ("switch_panel", ShowNewPanel);
 		Messenger.RemoveListener ("ShowRealShop", ShowRealShop);
+		Messenger<WindowType, bool>.RemoveListener ("window_open", OnWindowOpened);
 	}
 
 	// "Visit the shop?" answered OK: the real-money shop opens as switch_panel REAL_SHOP does.

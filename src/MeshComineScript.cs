@@ -52,6 +52,8 @@ public class MeshComineScript : MonoBehaviour {
                 // This bakes each piece's world placement into the vertices, so the combined
                 // filter needs an identity transform to line up.
                 wallCombines[i].transform = WallMeshFilters[i].transform.localToWorldMatrix;
+                wallCombines[i].lightmapScaleOffset = WallMeshFilters[i].GetComponent<MeshRenderer>().lightmapScaleOffset;
+                wallCombines[i].realtimeLightmapScaleOffset = WallMeshFilters[i].GetComponent<MeshRenderer>().realtimeLightmapScaleOffset;
                 // Hides the source so its geometry is not drawn twice beside the merged copy.
                 WallMeshFilters[i].gameObject.SetActive(false);
             }
@@ -61,8 +63,8 @@ public class MeshComineScript : MonoBehaviour {
             for ( int i = 0; i < GroundMeshFilters.Count; i++ ) {
                 groundCombines[i].mesh      = GroundMeshFilters[i].sharedMesh;
                 groundCombines[i].transform = GroundMeshFilters[i].transform.localToWorldMatrix;
-                // Only ground keeps per-piece lightmap offsets, so its baked lighting still maps
-                // onto the merged mesh.
+                // Each piece keeps its lightmap offsets, so its baked lighting still maps onto the
+                // merged mesh.
                 groundCombines[i].lightmapScaleOffset = GroundMeshFilters[i].GetComponent<MeshRenderer>().lightmapScaleOffset;
                 groundCombines[i].realtimeLightmapScaleOffset = GroundMeshFilters[i].GetComponent<MeshRenderer>().realtimeLightmapScaleOffset;
                 GroundMeshFilters[i].gameObject.SetActive(false);
@@ -73,6 +75,8 @@ public class MeshComineScript : MonoBehaviour {
             for ( int i = 0; i < GroundNonMeshFilters.Count; i++ ) {
                 groundNonCombines[i].mesh      = GroundNonMeshFilters[i].sharedMesh;
                 groundNonCombines[i].transform = GroundNonMeshFilters[i].transform.localToWorldMatrix;
+                groundNonCombines[i].lightmapScaleOffset = GroundNonMeshFilters[i].GetComponent<MeshRenderer>().lightmapScaleOffset;
+                groundNonCombines[i].realtimeLightmapScaleOffset = GroundNonMeshFilters[i].GetComponent<MeshRenderer>().realtimeLightmapScaleOffset;
                 GroundNonMeshFilters[i].gameObject.SetActive(false);
             }
             
@@ -88,8 +92,8 @@ public class MeshComineScript : MonoBehaviour {
             GroundCombinedMeshFilter.sharedMesh = mesh1;
             
             var mesh2 = new Mesh();
-            // Passing false keeps one submesh per source mesh.
-            mesh2.CombineMeshes(groundNonCombines, false, false, true);
+            // Passing false keeps one submesh per source mesh; the pieces keep their placement.
+            mesh2.CombineMeshes(groundNonCombines, false, true, true);
             GroundNonCombinedMeshFilter.mesh = mesh2;
 
             CombineInstance[] walls       = new CombineInstance[2];

@@ -200,7 +200,7 @@ public class SkillConfigure : PanelView
     private void ShowRealShop()
     {
         Messenger.Broadcast("ShowRealShop", MessengerMode.DONT_REQUIRE_LISTENER);
-        Hide();
+        HideWithoutSaving();
     }
 
     public void UseClick()

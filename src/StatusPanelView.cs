@@ -192,6 +192,8 @@ public class StatusPanelView : MonoBehaviour
     {
         yield return new WaitForSeconds(0.5f);
         isloading = false;
+        // The shown ad is used up; the next offer needs a new one.
+        LoadReward();
         Messenger<int, ResourceOrigin>.Broadcast("add_gold_event", temp, ResourceOrigin.Advertised, MessengerMode.DONT_REQUIRE_LISTENER);
     }
 }

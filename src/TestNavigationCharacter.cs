@@ -21,8 +21,8 @@ public class TestNavigationCharacter : MonoBehaviour
     void Update()
     {
         // Partial paths are excluded so an agent stopped short of an unreachable goal does not
-        // flip direction.
-        if (agent.remainingDistance <= agent.stoppingDistance && agent.pathStatus != NavMeshPathStatus.PathPartial)
+        // flip direction, and so are paths still being worked out, whose distance is stale.
+        if (agent.remainingDistance <= agent.stoppingDistance && agent.pathStatus != NavMeshPathStatus.PathPartial && !agent.pathPending)
         {
             side = !side;
         }

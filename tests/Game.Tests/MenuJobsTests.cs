@@ -13,12 +13,13 @@ public class MenuJobsTests {
     TestHost.Fresh("menu-jobs-");
   }
 
-  /// <summary>Clicks through the gift panel; returns every screen shown, the first included.</summary>
+  /// <summary>Clicks through the gift panel until it closes or the first level loads; returns every
+  /// screen shown, the first included.</summary>
   private static string ClickThroughGifts() {
     string screens = string.Empty;
     for (int i = 0; i < 60; i++) {
       string screen = Host.Execute("show GiftPanel");
-      if (screen.StartsWith("error")) {
+      if (screen.StartsWith("error") || !Host.Execute("show LoadingPanel").StartsWith("error")) {
         return screens;
       }
       screens += screen;
@@ -36,6 +37,7 @@ public class MenuJobsTests {
   public void J1_LaterStartLoadsTheSaveAndDuplicateSingletonsGo() {
     Host.Start();
     ClickThroughGifts();
+    Host.Execute("wait 1.5");
     Assert.Equal("Level_1", SceneManager.GetActiveScene().name);
     Host.Execute("call GameSceneButtons MainMenuButtonClick");
     Assert.Equal("Menu", SceneManager.GetActiveScene().name);
@@ -142,7 +144,11 @@ public class MenuJobsTests {
     Assert.DoesNotContain("is done", screens);
     Assert.Contains("ModuleSprite [SlowOnHit]", screens);
     Assert.Contains("Element [33FFB7]Water[-]", screens);
+    // The level loads behind the loading view, which shows for a second.
+    Assert.Equal("Menu", SceneManager.GetActiveScene().name);
+    Host.Execute("wait 1.5");
     Assert.Equal("Level_1", SceneManager.GetActiveScene().name);
+    Assert.Equal(1, StatisticsManager.Link.GAMES_PLAYED);
     Assert.Equal(0, PlayerPrefs.GetInt("level_gift_gotten", -1));
   }
 

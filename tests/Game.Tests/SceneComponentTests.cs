@@ -257,6 +257,7 @@ namespace Game.Tests {
       Assert.Equal(6, walls.vertexCount);
       Assert.Equal(10f, walls.vertices[3].x);
       Assert.Equal(3, Get<MeshFilter>("CombinedGround").sharedMesh.vertexCount);
+      Assert.Equal(30f, Get<MeshFilter>("CombinedGroundNon").sharedMesh.vertices[0].x);
       foreach (string piece in new[] { "Wall1", "Wall2", "Ground", "GroundNon" })
         Assert.False(Host.Find(piece, true).activeSelf);
     }

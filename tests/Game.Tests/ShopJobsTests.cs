@@ -170,6 +170,10 @@ public class ShopJobsTests {
     string bar = Host.Execute("show StatusPanel");
     Assert.Contains("GoldLabel: \"400\"", bar);
     Assert.DoesNotContain("AdmobButton", bar);
+    // Half an hour later a new video is offered.
+    PlayerPrefs.SetString("SAVE_TIME", DateTime.Now.AddMinutes(-31).Ticks.ToString());
+    Run("wait 0.1");
+    Assert.Contains("AdmobButton", Host.Execute("show StatusPanel"));
   }
 
   [Theory]

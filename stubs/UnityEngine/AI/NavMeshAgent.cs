@@ -34,6 +34,8 @@ namespace UnityEngine.AI {
     }
 
     public NavMeshPathStatus pathStatus { get { return status; } }
+    /// <summary>A path is worked out at once here, so none is ever pending.</summary>
+    public bool pathPending { get { return false; } }
 
     /// <summary>There are no off-mesh links here.</summary>
     public bool isOnOffMeshLink { get { return false; } }
