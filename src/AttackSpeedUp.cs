@@ -39,7 +39,7 @@ public class AttackSpeedUp : StaticBonusModule
 				// Bonuses from each AttackSpeedHeatUp are indexed by its level, so the array needs
 				// at least as many entries as the highest level used.
 				actualAtkSpeedIncrease += AttackSpeedHeatUpBonus[modulePrototype.level - 1];
-				modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(AttackSpeedHeatUp), inline: true));
+				modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(AttackSpeedHeatUp), true));
 			}
 			if (modulePrototype is AttackSpeedUp)
 			{

@@ -49,13 +49,13 @@ public class CriticalStrike : StaticBonusModule
 				// Damage bonuses add to the crit multiplier, not to base damage, indexed by the
 				// other module's level.
 				actualDamageMultiplier += DamageHeatUpBonus[modulePrototype.level - 1];
-				modRelationships.Add(new MTrine<Type, Type, bool>(modulePrototype.GetType(), typeof(DamageHeatUp), inline: true));
+				modRelationships.Add(new MTrine<Type, Type, bool>(modulePrototype.GetType(), typeof(DamageHeatUp), true));
 			}
 			if (modulePrototype.GetType() == typeof(DamageUp))
 			{
 				text2 = text2 + ":" + DamageUpBonus[modulePrototype.level - 1].ToString("N1") + "|DamageUp";
 				actualDamageMultiplier += DamageUpBonus[modulePrototype.level - 1];
-				modRelationships.Add(new MTrine<Type, Type, bool>(modulePrototype.GetType(), typeof(DamageUp), inline: true));
+				modRelationships.Add(new MTrine<Type, Type, bool>(modulePrototype.GetType(), typeof(DamageUp), true));
 			}
 			if (modulePrototype.GetType() == typeof(CriticalStrike))
 			{
@@ -64,7 +64,7 @@ public class CriticalStrike : StaticBonusModule
 				float num = 1f - (1f - actualCritChance) * (1f - (modulePrototype as CriticalStrike).CritChance * SelfStackPercent) - actualCritChance;
 				text = text + ":" + num.ToString("N2") + "|CriticalStrike";
 				actualCritChance += num;
-				modRelationships.Add(new MTrine<Type, Type, bool>(modulePrototype.GetType(), typeof(CriticalStrike), inline: false));
+				modRelationships.Add(new MTrine<Type, Type, bool>(modulePrototype.GetType(), typeof(CriticalStrike), false));
 			}
 			LevelUp.MakeDescStringForMe(modulePrototype, ref moduleStack, ref text3);
 		}

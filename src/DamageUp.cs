@@ -37,7 +37,7 @@ public class DamageUp : StaticBonusModule
 				string obj = text;
 				text = obj + ":" + DamageHeatUpBonus[modulePrototype.level - 1] + "|DamageHeatUp";
 				actualDamageIncrease += DamageHeatUpBonus[modulePrototype.level - 1];
-				modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(DamageHeatUp), inline: true));
+				modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(DamageHeatUp), true));
 			}
 			if (modulePrototype is DamageUp)
 			{

@@ -6,9 +6,9 @@ public class MTrine<T1, T2, T3> {
   public T2 Second { get; private set; }
   public T3 Third { get; private set; }
 
-  public MTrine(T1 first, T2 second, T3 inline) {
+  public MTrine(T1 first, T2 second, T3 third) {
     First = first;
     Second = second;
-    Third = inline;
+    Third = third;
   }
 }

@@ -39,7 +39,7 @@ public class RangeUp : StaticBonusModule
 				// The AOEUpBonus array is indexed by the AOEUp level minus one and must cover
 				// every level that can appear.
 				actualRangeIncrease += AOEUpBonus[modulePrototype.level - 1];
-				modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(AOEUp), inline: true));
+				modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(AOEUp), true));
 			}
 			if (modulePrototype.GetType() == typeof(RangeUp))
 			{
