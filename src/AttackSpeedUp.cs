@@ -17,9 +17,8 @@ public class AttackSpeedUp : StaticBonusModule
 		desc = new List<string>();
 		desc.Add("AttackSpeedUp\n");
 		desc[0] += GetBasicStatsString(modules);
-		List<string> list;
-		string text = "AttackSpeedIncrease:" + AttackSpeedIncrease;
-		string text2 = string.Empty;
+		string attackSpeedIncreaseString = "AttackSpeedIncrease:" + AttackSpeedIncrease;
+		string booster = string.Empty;
 		int moduleStack = 0;
 		float actualAtkSpeedIncrease = AttackSpeedIncrease;
 		string desc2 = string.Empty;
@@ -34,8 +33,7 @@ public class AttackSpeedUp : StaticBonusModule
 			}
 			if (modulePrototype is AttackSpeedHeatUp)
 			{
-				string obj = text;
-				text = obj + ":" + AttackSpeedHeatUpBonus[modulePrototype.level - 1] + "|AttackSpeedHeatUp";
+				attackSpeedIncreaseString += ":" + AttackSpeedHeatUpBonus[modulePrototype.level - 1] + "|AttackSpeedHeatUp";
 				// Bonuses from each AttackSpeedHeatUp are indexed by its level, so the array needs
 				// at least as many entries as the highest level used.
 				actualAtkSpeedIncrease += AttackSpeedHeatUpBonus[modulePrototype.level - 1];
@@ -43,21 +41,16 @@ public class AttackSpeedUp : StaticBonusModule
 			}
 			if (modulePrototype is AttackSpeedUp)
 			{
-				string obj2 = text;
-				text = obj2 + ":" + (modulePrototype as AttackSpeedUp).AttackSpeedIncrease * SelfStackPercent + "|AttackSpeedUp";
+				attackSpeedIncreaseString += ":" + (modulePrototype as AttackSpeedUp).AttackSpeedIncrease * SelfStackPercent + "|AttackSpeedUp";
 				actualAtkSpeedIncrease += (modulePrototype as AttackSpeedUp).AttackSpeedIncrease * SelfStackPercent;
 			}
-			LevelUp.MakeDescStringForMe(modulePrototype, ref moduleStack, ref text2);
+			LevelUp.MakeDescStringForMe(modulePrototype, ref moduleStack, ref booster);
 		}
 		if (moduleStack > 1)
 		{
-			text2 = text2 + ":x" + moduleStack;
+			booster += ":x" + moduleStack;
 		}
-		List<string> list2 = desc;
-		list = list2;
-		int index = 0;
-		string obj3 = list[0];
-		list2[index] = obj3 + text + "\n" + text2 + "\n" + desc2 + "\n" + GetCostString(modules);
+		desc[0] += attackSpeedIncreaseString + "\n" + booster + "\n" + desc2 + "\n" + GetCostString(modules);
 		return delegate(TowerStats ts)
 		{
 			// Bonuses add before multiplying: 0.2 plus one copy at 0.2 with SelfStackPercent 0.5

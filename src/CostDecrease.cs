@@ -13,9 +13,8 @@ public class CostDecrease : StaticBonusModule
 		desc = new List<string>();
 		desc.Add("CostDecrease\n");
 		desc[0] += GetBasicStatsString(modules);
-		List<string> list;
-		string text = "CostDecreasePercentage:" + CostDecreasePercentage;
-		string text2 = string.Empty;
+		string costDecreasePercentageString = "CostDecreasePercentage:" + CostDecreasePercentage;
+		string booster = string.Empty;
 		int moduleStack = 0;
 		float actualCostDecreasePercentage = CostDecreasePercentage;
 		string desc2 = string.Empty;
@@ -30,22 +29,17 @@ public class CostDecrease : StaticBonusModule
 			{
 				// Each extra copy adds only the share left undiscounted: 0.2 then 0.2 gives 0.2 +
 				// (0.2 - 0.2*0.2) = 0.36, which stays below 1 for values below 1.
-				float num = (modulePrototype as CostDecrease).CostDecreasePercentage - actualCostDecreasePercentage * (modulePrototype as CostDecrease).CostDecreasePercentage;
-				string obj = text;
-				text = obj + ":" + num + "|CostDecrease";
-				actualCostDecreasePercentage += num;
+				float addedDecrease = (modulePrototype as CostDecrease).CostDecreasePercentage - actualCostDecreasePercentage * (modulePrototype as CostDecrease).CostDecreasePercentage;
+				costDecreasePercentageString += ":" + addedDecrease + "|CostDecrease";
+				actualCostDecreasePercentage += addedDecrease;
 			}
-			LevelUp.MakeDescStringForMe(modulePrototype, ref moduleStack, ref text2);
+			LevelUp.MakeDescStringForMe(modulePrototype, ref moduleStack, ref booster);
 		}
 		if (moduleStack > 1)
 		{
-			text2 = text2 + ":x" + moduleStack;
+			booster += ":x" + moduleStack;
 		}
-		List<string> list2 = desc;
-		list = list2;
-		int index = 0;
-		string obj2 = list[index];
-		list2[index] = obj2 + text + "\n" + text2 + "\n" + desc2 + "\n" + GetCostString(modules);
+		desc[0] += costDecreasePercentageString + "\n" + booster + "\n" + desc2 + "\n" + GetCostString(modules);
 		return delegate(TowerStats tS)
 		{
 			// The cost is truncated toward zero after the discount, so 99 at 0.36 becomes 63.

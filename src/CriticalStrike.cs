@@ -27,10 +27,9 @@ public class CriticalStrike : StaticBonusModule
 		desc = new List<string>();
 		desc.Add("CriticalStrike\n");
 		desc[0] += GetBasicStatsString(modules);
-		List<string> list;
-		string text = "CritChance:" + CritChance;
-		string text2 = "DamageMultiplier:" + DamageMultiplier;
-		string text3 = string.Empty;
+		string critChanceString = "CritChance:" + CritChance;
+		string damageMultiplierString = "DamageMultiplier:" + DamageMultiplier;
+		string booster = string.Empty;
 		int moduleStack = 0;
 		float actualCritChance = CritChance;
 		float actualDamageMultiplier = DamageMultiplier;
@@ -45,7 +44,7 @@ public class CriticalStrike : StaticBonusModule
 			}
 			if (modulePrototype.GetType() == typeof(DamageHeatUp))
 			{
-				text2 = text2 + ":" + DamageHeatUpBonus[modulePrototype.level - 1].ToString("N1") + "|DamageHeatUp";
+				damageMultiplierString += ":" + DamageHeatUpBonus[modulePrototype.level - 1].ToString("N1") + "|DamageHeatUp";
 				// Damage bonuses add to the crit multiplier, not to base damage, indexed by the
 				// other module's level.
 				actualDamageMultiplier += DamageHeatUpBonus[modulePrototype.level - 1];
@@ -53,30 +52,26 @@ public class CriticalStrike : StaticBonusModule
 			}
 			if (modulePrototype.GetType() == typeof(DamageUp))
 			{
-				text2 = text2 + ":" + DamageUpBonus[modulePrototype.level - 1].ToString("N1") + "|DamageUp";
+				damageMultiplierString += ":" + DamageUpBonus[modulePrototype.level - 1].ToString("N1") + "|DamageUp";
 				actualDamageMultiplier += DamageUpBonus[modulePrototype.level - 1];
 				modRelationships.Add(new MTrine<Type, Type, bool>(modulePrototype.GetType(), typeof(DamageUp), true));
 			}
 			if (modulePrototype.GetType() == typeof(CriticalStrike))
 			{
 				// Chances combine as independent rolls: 0.2 and a copy scaled to 0.1 give 1 -
-				// 0.8*0.9 = 0.28, so num is the 0.08 increase.
-				float num = 1f - (1f - actualCritChance) * (1f - (modulePrototype as CriticalStrike).CritChance * SelfStackPercent) - actualCritChance;
-				text = text + ":" + num.ToString("N2") + "|CriticalStrike";
-				actualCritChance += num;
+				// 0.8*0.9 = 0.28, so addedChance is the 0.08 increase.
+				float addedChance = 1f - (1f - actualCritChance) * (1f - (modulePrototype as CriticalStrike).CritChance * SelfStackPercent) - actualCritChance;
+				critChanceString += ":" + addedChance.ToString("N2") + "|CriticalStrike";
+				actualCritChance += addedChance;
 				modRelationships.Add(new MTrine<Type, Type, bool>(modulePrototype.GetType(), typeof(CriticalStrike), false));
 			}
-			LevelUp.MakeDescStringForMe(modulePrototype, ref moduleStack, ref text3);
+			LevelUp.MakeDescStringForMe(modulePrototype, ref moduleStack, ref booster);
 		}
 		if (moduleStack > 1)
 		{
-			text3 = text3 + ":x" + moduleStack;
+			booster += ":x" + moduleStack;
 		}
-		List<string> list2 = desc;
-		list = list2;
-		int index = 0;
-		string obj = list[0];
-		list2[index] = obj + text + "\n" + text2 + "\n" + text3 + "\n" + desc2 + "\n" + GetCostString(modules);
+		desc[0] += critChanceString + "\n" + damageMultiplierString + "\n" + booster + "\n" + desc2 + "\n" + GetCostString(modules);
 		// dmgRemainder is never changed from 1, so this multiplication leaves the multiplier as it
 		// is.
 		actualDamageMultiplier *= dmgRemainder;

@@ -17,9 +17,8 @@ public class DamageUp : StaticBonusModule
 		desc = new List<string>();
 		desc.Add("DamageUp\n");
 		desc[0] += GetBasicStatsString(modules);
-		List<string> list;
-		string text = "DamageIncrease:" + DamageIncrease;
-		string text2 = string.Empty;
+		string damageIncreaseString = "DamageIncrease:" + DamageIncrease;
+		string booster = string.Empty;
 		int moduleStack = 0;
 		float actualDamageIncrease = DamageIncrease;
 		string desc2 = string.Empty;
@@ -34,28 +33,22 @@ public class DamageUp : StaticBonusModule
 			}
 			if (modulePrototype is DamageHeatUp)
 			{
-				string obj = text;
-				text = obj + ":" + DamageHeatUpBonus[modulePrototype.level - 1] + "|DamageHeatUp";
+				damageIncreaseString += ":" + DamageHeatUpBonus[modulePrototype.level - 1] + "|DamageHeatUp";
 				actualDamageIncrease += DamageHeatUpBonus[modulePrototype.level - 1];
 				modRelationships.Add(new MTrine<Type, Type, bool>(GetType(), typeof(DamageHeatUp), true));
 			}
 			if (modulePrototype is DamageUp)
 			{
-				string obj2 = text;
-				text = obj2 + ":" + (modulePrototype as DamageUp).DamageIncrease * SelfStackPercent + "|DamageUp";
+				damageIncreaseString += ":" + (modulePrototype as DamageUp).DamageIncrease * SelfStackPercent + "|DamageUp";
 				actualDamageIncrease += (modulePrototype as DamageUp).DamageIncrease * SelfStackPercent;
 			}
-			LevelUp.MakeDescStringForMe(modulePrototype, ref moduleStack, ref text2);
+			LevelUp.MakeDescStringForMe(modulePrototype, ref moduleStack, ref booster);
 		}
 		if (moduleStack > 1)
 		{
-			text2 = text2 + ":x" + moduleStack;
+			booster += ":x" + moduleStack;
 		}
-		List<string> list2 = desc;
-		list = list2;
-		int index = 0;
-		string obj3 = list[0];
-		list2[index] = obj3 + text + "\n" + text2 + "\n" + desc2 + "\n" + GetCostString(modules);
+		desc[0] += damageIncreaseString + "\n" + booster + "\n" + desc2 + "\n" + GetCostString(modules);
 		return delegate(TowerStats ts)
 		{
 			// Base 0.25 with one DamageHeatUp bonus 0.1 gives Damage x1.35.

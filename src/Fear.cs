@@ -41,9 +41,9 @@ public class Fear : OnHitBuffModule
             if (mp.GetType() == typeof(Fear))
             {
                 // 0.2 and a copy scaled to 0.1 give 1 - 0.8*0.9 = 0.28, so 0.08 is added.
-                float num = 1f - (1f - actualChance) * (1f - (mp as Fear).FearChance * SelfStackPercent) - actualChance;
-                property1 += ":" + num + "|Fear";
-                actualChance += num;
+                float addedChance = 1f - (1f - actualChance) * (1f - (mp as Fear).FearChance * SelfStackPercent) - actualChance;
+                property1 += ":" + addedChance + "|Fear";
+                actualChance += addedChance;
                 modRelationships.Add(new MTrine<Type, Type, bool>(this.GetType(), typeof(Fear), false));
             }
 

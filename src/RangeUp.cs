@@ -17,11 +17,10 @@ public class RangeUp : StaticBonusModule
 		desc = new List<string>();
 		desc.Add("RangeUp\n");
 		desc[0] += GetBasicStatsString(modules);
-		List<string> list;
-		string text = "RangeIncrease:" + RangeIncrease;
+		string rangeIncreaseString = "RangeIncrease:" + RangeIncrease;
 		float actualRangeIncrease = RangeIncrease;
 		string desc2 = string.Empty;
-		string text2 = string.Empty;
+		string booster = string.Empty;
 		int moduleStack = 0;
 		foreach (ModulePrototype modulePrototype in modules)
 		{
@@ -34,8 +33,7 @@ public class RangeUp : StaticBonusModule
 			// unlike the "is" checks elsewhere.
 			if (modulePrototype.GetType() == typeof(AOEUp))
 			{
-				string obj = text;
-				text = obj + ":" + AOEUpBonus[modulePrototype.level - 1] + "|AOEUp";
+				rangeIncreaseString += ":" + AOEUpBonus[modulePrototype.level - 1] + "|AOEUp";
 				// The AOEUpBonus array is indexed by the AOEUp level minus one and must cover
 				// every level that can appear.
 				actualRangeIncrease += AOEUpBonus[modulePrototype.level - 1];
@@ -43,21 +41,16 @@ public class RangeUp : StaticBonusModule
 			}
 			if (modulePrototype.GetType() == typeof(RangeUp))
 			{
-				string obj2 = text;
-				text = obj2 + ":" + (modulePrototype as RangeUp).RangeIncrease * SelfStackPercent + "|RangeUp";
+				rangeIncreaseString += ":" + (modulePrototype as RangeUp).RangeIncrease * SelfStackPercent + "|RangeUp";
 				actualRangeIncrease += (modulePrototype as RangeUp).RangeIncrease * SelfStackPercent;
 			}
-			LevelUp.MakeDescStringForMe(modulePrototype, ref moduleStack, ref text2);
+			LevelUp.MakeDescStringForMe(modulePrototype, ref moduleStack, ref booster);
 		}
 		if (moduleStack > 1)
 		{
-			text2 = text2 + ":x" + moduleStack;
+			booster += ":x" + moduleStack;
 		}
-		List<string> list2 = desc;
-		list = list2;
-		int index = 0;
-		string obj3 = list[0];
-		list2[index] = obj3 + text + "\n" + text2 + "\n" + desc2 + "\n" + GetCostString(modules);
+		desc[0] += rangeIncreaseString + "\n" + booster + "\n" + desc2 + "\n" + GetCostString(modules);
 		return delegate(TowerStats ts)
 		{
 			// Range 0.1 plus a second copy at 0.1 with SelfStackPercent 0.5 gives Range x1.15.
