@@ -90,17 +90,14 @@ public class AOEBurn : OnHitModule
             {
                 property5 += (string.IsNullOrEmpty(property5) ? string.Empty : "\n") + "|AOEBurn|EnergyOnHit";
                 // The nested call builds its own description, which is thrown away.
-                var item2 = (mp as EnergyOnHit).CalculateEffects(modules, out var l, out var item3);
+                EnergyOnHitAction = (mp as EnergyOnHit).CalculateEffects(modules, out _, out _);
                 modRelationships.Add(new MTrine<Type, Type, bool>(this.GetType(), typeof(EnergyOnHit), true));
-                EnergyOnHitAction = item2;
             }
             if (mp is PercentDamage && PercentAction == null)
             {
                 property5 += (string.IsNullOrEmpty(property5) ? string.Empty : "\n") + "|AOEBurn|PercentDamage";
-                var item2 = (mp as PercentDamage).CalculateEffects(modules, out var l, out var item3);
+                PercentAction = (mp as PercentDamage).CalculateEffects(modules, out _, out _);
                 modRelationships.Add(new MTrine<Type, Type, bool>(this.GetType(), typeof(PercentDamage), true));
-
-                PercentAction = item2;
             }
 
             if (mp is OnHitBuffModule || mp is OnKillModule || mp is AOEOnKillModule)

@@ -18,7 +18,7 @@ public abstract class OnHitModule : ModulePrototype
             if (item is OnHitModule)
             {
                 if (uniqueTypes.Contains(item.GetType())) continue;
-                result += (item as OnHitModule).CalculateEffects(modules, out var x, out var m);
+                result += (item as OnHitModule).CalculateEffects(modules, out _, out _);
                 uniqueTypes.Add(item.GetType());
             }
         }

@@ -11,19 +11,17 @@ public abstract class StaticBonusModule : ModulePrototype
 	public static Action<TowerStats> SumEffects(ModulePrototype[] modules)
 	{
 		Action<TowerStats> action = null;
-		List<Type> list = new List<Type>();
-		List<string> desc;
-		List<MTrine<Type, Type, bool>> modRelationships;
+		List<Type> added = new List<Type>();
 		foreach (ModulePrototype modulePrototype in modules)
 		{
 			if (modulePrototype is StaticBonusModule)
 			{
-				if (!list.Contains(modulePrototype.GetType()))
+				if (!added.Contains(modulePrototype.GetType()))
 				{
 					// Descriptions and relationships are discarded here; only the stat delegate is
 					// kept.
-					action += (modulePrototype as StaticBonusModule).CalculateEffects(modules, out desc, out modRelationships);
-					list.Add(modulePrototype.GetType());
+					action += (modulePrototype as StaticBonusModule).CalculateEffects(modules, out _, out _);
+					added.Add(modulePrototype.GetType());
 				}
 				else
 				{
