@@ -43,7 +43,7 @@ public class CostDecrease : StaticBonusModule
 		return delegate(TowerStats tS)
 		{
 			// The cost is truncated toward zero after the discount, so 99 at 0.36 becomes 63.
-			tS.Cost = (int)((float)tS.Cost * (1f - actualCostDecreasePercentage));
+			tS.Cost = (int)(tS.Cost * (1f - actualCostDecreasePercentage));
 		};
 	}
 }
