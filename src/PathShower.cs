@@ -27,8 +27,8 @@ public class PathShower : MonoBehaviour
         Messenger.AddListener("game_start", OnGameStart);
         Messenger<TowerBase>.AddListener("TowerBuild", OnTowerCreate);
         Messenger<float>.AddListener("time_scale_update", OnTimeScaleUpdate);
-        exitPosition = GameObject.Find("PointOfPath_upSpawn").transform;
-        corePosition = GameObject.Find("PointOfPath_down").transform;
+        exitPosition = GameObject.Find(Path.ExitName).transform;
+        corePosition = GameObject.Find(Path.CoreName).transform;
         startPosition = transform.position;
         toPosition = corePosition;
         Messenger.AddListener("reloadMovement", ReloadMovement);

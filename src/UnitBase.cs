@@ -127,7 +127,7 @@ public class UnitBase : Base
 
         // Children inherit the exit-bound state and are made attackable at once.
         foreach (var uStats in childs)
-            UnitPoolSpawner.Link.SpawnUnitInPosition(uStats, null, 0, transform.position, IsExitMove).myTarget
+            UnitPoolSpawner.Link.SpawnUnitInPosition(uStats, null, UnitPoolSpawner.UnitSide, transform.position, IsExitMove).myTarget
                 .EnabledToAttack = true;
 
         childs.Clear();
