@@ -805,7 +805,7 @@ public class Base : MonoBehaviour, IBaseControl, IBaseInfo
 
         Messenger<int>.RemoveListener("Game_End", OnGameEnd);
     }
-    protected void OnGameResult(GameResultEnum gre, int side)
+    protected void OnGameResult(GameResultEnum result, int side)
     {
         // Only the listener for this object's own side is removed. Results for other sides merely
         // stop the movement.
@@ -813,7 +813,7 @@ public class Base : MonoBehaviour, IBaseControl, IBaseInfo
             Messenger<GameResultEnum, int>.RemoveListener("Game_Result", OnGameResult);
 
         // A win for this object's own side removes it through the normal death path.
-        if (Side == side && gre == GameResultEnum.WIN)
+        if (Side == side && result == GameResultEnum.WIN)
             DieStart(null);
         else if (myMovement != null)
             myMovement.StopMovement();

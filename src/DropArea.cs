@@ -178,8 +178,8 @@ public class DropArea : MonoBehaviour
 
    
 
-    internal void TurnOn(bool v = true)
+    internal void TurnOn(bool active = true)
     {
-        gameObject.SetActive(v);
+        gameObject.SetActive(active);
     }
 }

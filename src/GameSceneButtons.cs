@@ -68,9 +68,9 @@ public class GameSceneButtons : MonoBehaviour
         Messenger<int>.RemoveListener("number_of_waves", SetNumbersOfWave);
     }
 
-    private void SetNumbersOfWave(int num)
+    private void SetNumbersOfWave(int count)
     {
-        wavesCount = num;
+        wavesCount = count;
     }
 
     [SerializeField]

@@ -116,9 +116,9 @@ public class RocketTowerProjectile : MonoBehaviour
         startTime = Time.time;
     }
 
-    internal void SetAction(Action v)
+    internal void SetAction(Action hitTarget)
     {
-        HitTarget = v;
+        HitTarget = hitTarget;
     }
 
     private void Explode()

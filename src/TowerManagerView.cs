@@ -126,27 +126,27 @@ public class TowerManagerView : MonoBehaviour
     /// Returns a coloured signed difference such as "+12" in green or "-0.5" in red, or empty if
     /// nothing changes.
     /// </summary>
-    private string NextLevelText(float v1, float v2, int decimalPlaces)
+    private string NextLevelText(float current, float next, int decimalPlaces)
     {
-        if(v1 == v2)
+        if(current == next)
         {
             return string.Empty;
         }
 
         if(decimalPlaces == 0)
         {
-            return (GetColor(v1, v2) + string.Format("{0:F0}", Math.Abs(v2 - v1)));
+            return (GetColor(current, next) + string.Format("{0:F0}", Math.Abs(next - current)));
         }
         else 
         {
-            return GetColor(v1, v2) + string.Format("{0:F1}", Math.Abs(v2 - v1));
+            return GetColor(current, next) + string.Format("{0:F1}", Math.Abs(next - current));
         }
     }
 
-    private string GetColor(float val1, float val2)
+    private string GetColor(float current, float next)
     {
         // These are NGUI inline colour codes.
-        return val1 < val2 ? "[33FFB7]+" : "[ff0000]-";
+        return current < next ? "[33FFB7]+" : "[ff0000]-";
     }
 
     public void Hide()

@@ -271,10 +271,10 @@ public class UnitBase : Base
             StartCr();
     }
 
-    internal void SpawnItselfStart(int side, Vector3 vector3, Path path, ModelEnum model)
+    internal void SpawnItselfStart(int side, Vector3 position, Path path, ModelEnum model)
     {
         MyModel.ActivateModel(model);
-        SpawnItselfStart(side, vector3, path);
+        SpawnItselfStart(side, position, path);
     }
 
     #region Event Handling
