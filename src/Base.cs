@@ -909,13 +909,13 @@ public class Base : MonoBehaviour, IBaseControl, IBaseInfo
     {
         get
         {
-            float d = 0;
+            float dps = 0;
 
-            foreach (var a in myAttackers)
-                d += a.DPS;
+            foreach (var attacker in myAttackers)
+                dps += attacker.DPS;
 
             // The sum over all attackers; 0 without any.
-            return d;
+            return dps;
         }
     }
 

@@ -323,7 +323,7 @@ public class BasicAI : MonoBehaviour, IUnitAI
     /// <returns></returns>
     private ITarget GetNearestEnemyInRange(float range)
     {
-        ITarget currTarget = null;
+        ITarget nearestTarget = null;
         // Layer mask 512 is the bit for layer 9. The radius is scaled by lossyScale.x, but the
         // distances below use unscaled local positions.
         Collider[] colliders = Physics.OverlapSphere(transform.position, range * transform.lossyScale.x, 512, QueryTriggerInteraction.Ignore);
@@ -340,12 +340,12 @@ public class BasicAI : MonoBehaviour, IUnitAI
                     if (r * r > (otherTarget.LocalPosition - transform.localPosition).sqrMagnitude)
                     {
                         r = (otherTarget.LocalPosition - transform.localPosition).magnitude;
-                        currTarget = otherTarget;
+                        nearestTarget = otherTarget;
                     }
                 }
             }
         }
-        return currTarget;
+        return nearestTarget;
     }
     /// <summary>
     /// Функция срабатывает когда юнит умирает.

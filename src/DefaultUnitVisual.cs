@@ -142,26 +142,26 @@ public class DefaultUnitVisual : UnitVisual
         {
             // Both bars are built from the same prefab when not assigned in the inspector,
             // parented above the visual.
-            var load = Resources.Load("Models\\hpBar") as GameObject;
-            var gom = Instantiate(load);
-            gom.transform.parent = transform.parent;
-            gom.transform.rotation = Quaternion.identity;
-            gom.transform.localPosition = new Vector3(0, 3, 0);
-            gom.transform.localScale = Vector3.one * 0.1f;
-            HpBar = gom.GetComponent<HPBarController>();
+            var prefab = Resources.Load("Models\\hpBar") as GameObject;
+            var bar = Instantiate(prefab);
+            bar.transform.parent = transform.parent;
+            bar.transform.rotation = Quaternion.identity;
+            bar.transform.localPosition = new Vector3(0, 3, 0);
+            bar.transform.localScale = Vector3.one * 0.1f;
+            HpBar = bar.GetComponent<HPBarController>();
         }
 
         if (HpBar != null) HpBar.Value = 1;
 
         if (ShieldBar == null)
         {
-            var load = Resources.Load("Models\\hpBar") as GameObject;
-            var gom = Instantiate(load);
-            gom.transform.parent = transform.parent;
-            gom.transform.rotation = Quaternion.identity;
-            gom.transform.localPosition = new Vector3(0, 3, 0);
-            gom.transform.localScale = Vector3.one * 0.1f;
-            ShieldBar = gom.GetComponent<HPBarController>();
+            var prefab = Resources.Load("Models\\hpBar") as GameObject;
+            var bar = Instantiate(prefab);
+            bar.transform.parent = transform.parent;
+            bar.transform.rotation = Quaternion.identity;
+            bar.transform.localPosition = new Vector3(0, 3, 0);
+            bar.transform.localScale = Vector3.one * 0.1f;
+            ShieldBar = bar.GetComponent<HPBarController>();
         }
     }
 

@@ -27,22 +27,22 @@ public class ShieldActivator : MonoBehaviour
 
         foreach (var unit in units)
         {
-            var tempBase = unit?.GetComponent<IBaseControl>();
+            var control = unit?.GetComponent<IBaseControl>();
 
-            if (tempBase == null){ continue; }
+            if (control == null){ continue; }
 
-            if (tempBase is UnitBase)
+            if (control is UnitBase)
             {
-                var buf =  Buff.AddBuff(tempBase.myTarget, null, GetType(), timeActivate, 1, BuffTag.Immortality, false);
+                var buf =  Buff.AddBuff(control.myTarget, null, GetType(), timeActivate, 1, BuffTag.Immortality, false);
 
                 // A null buff changes nothing; attacking is turned back on only from OnEnd.
                 if (buf != null)
                 {
-                    tempBase.myTarget.EnabledToAttack = false;
+                    control.myTarget.EnabledToAttack = false;
 
                     buf.OnEnd += () =>
                     {
-                        tempBase.myTarget.EnabledToAttack = true;
+                        control.myTarget.EnabledToAttack = true;
                     };
                 }
             }

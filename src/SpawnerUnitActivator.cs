@@ -22,8 +22,8 @@ public class SpawnerUnitActivator : MonoBehaviour
             IBaseControl control = other.GetComponent<IBaseControl>();
             if (control != null)
             {
-                UnitBase tt = control as UnitBase;
-                if (tt != null)
+                UnitBase unit = control as UnitBase;
+                if (unit != null)
                 {
                     
                     if (control.myTarget == null)
@@ -32,7 +32,7 @@ public class SpawnerUnitActivator : MonoBehaviour
                     }
                     // Only units marked IsExitMove, such as a soul carrier, become unattackable on
                     // leaving; every other enter or exit makes the unit attackable.
-                    if (isExit && tt.IsExitMove)
+                    if (isExit && unit.IsExitMove)
                     {
                         
                         control.myTarget.EnabledToAttack = false;

@@ -101,10 +101,10 @@ public class TowerManagerView : MonoBehaviour
         // Assumes exactly five entries in ModeSprites, modeFrames and all.
         for (int i = 0; i < 5; i++)
         {
-            UISprite label = ModeSprites[i];
+            UISprite sprite = ModeSprites[i];
             ModulePrototype proto = all[i];
 
-            label.spriteName = proto?.SpriteName ?? DefaultSpriteName;
+            sprite.spriteName = proto?.SpriteName ?? DefaultSpriteName;
 
             // Each module slot unlocks every two levels; level 5 lights slots 0 and 1.
             if (i < level/2)
