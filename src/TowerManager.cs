@@ -9,7 +9,7 @@ public class TowerManager : MonoBehaviour
 {
     [SerializeField]
     private TowerManagerView view;
-    private float tempTime;
+    private float lastRefreshTime;
     private TowerBase saveTower;
     private UIWidget myWidget;
     private float delta = 1;
@@ -29,9 +29,9 @@ public class TowerManager : MonoBehaviour
         if (saveTower != null)
         {
             // The panel redraws once every delta seconds (1 s) to track changing tower stats.
-            if (Time.time > tempTime + delta)
+            if (Time.time > lastRefreshTime + delta)
             {
-                tempTime = Time.time;
+                lastRefreshTime = Time.time;
                 view.Init(saveTower);
             }
         }

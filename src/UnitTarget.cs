@@ -7,7 +7,7 @@ public class UnitTarget : BasicTarget
 {
     private float _shield;
     private NavMeshAgent agent;
-    private float tmpDistance;
+    private float cachedDistance;
     private float distanceValidityTime;
     private Vector3[] corners;
     public Element MyElement;
@@ -73,18 +73,18 @@ public class UnitTarget : BasicTarget
             {
                 if (distanceValidityTime < 0)
                 {
-                    tmpDistance = 0;
+                    cachedDistance = 0;
                     corners = agent.path.corners;
                     // Fewer than two corners gives 0.
                     for (int i = 0; i < corners.Length - 1; i++)
                     {
-                        tmpDistance += Mathf.Abs((corners[i] - corners[i + 1]).magnitude);
+                        cachedDistance += Mathf.Abs((corners[i] - corners[i + 1]).magnitude);
                     }
 
                     distanceValidityTime = 2 * Time.fixedDeltaTime;
                 }
 
-                return tmpDistance;
+                return cachedDistance;
             }
 
             return agent.remainingDistance;

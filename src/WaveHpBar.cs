@@ -9,7 +9,7 @@ public class WaveHpBar : MonoBehaviour
 
     [SerializeField] UITexture foreground;
 
-    Tweener twr;
+    Tweener fillTween;
     private float maxHp;
     private float currentHp;
 
@@ -60,15 +60,15 @@ public class WaveHpBar : MonoBehaviour
     public void SetValue(float value)
     {
         // Finishing the running tween first makes the new tween start from the last target fill.
-        if (twr != null && !twr.IsComplete())
+        if (fillTween != null && !fillTween.IsComplete())
         {
-            twr.Complete();
+            fillTween.Complete();
         }
 
         if (value < 0){ value = 0; }
         if (value > 1){ value = 1; }
 
-        twr = DOTween.To(x => { foreground.fillAmount = x;}, foreground.fillAmount, value, timeToAnimate);
+        fillTween = DOTween.To(x => { foreground.fillAmount = x;}, foreground.fillAmount, value, timeToAnimate);
     }
 
     public void SetValue(float max, float current)
