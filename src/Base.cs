@@ -491,28 +491,28 @@ public class Base : MonoBehaviour, IBaseControl, IBaseInfo
     /// Спавнит юнита.
     /// </summary>
     /// <param name="side">сторона юнита</param>
-    /// <param name="v3">Позиция юнита.</param>
+    /// <param name="position">Позиция юнита.</param>
     /// <param name="defaultScale">true если нужно сбросить масштаб</param>
-    public void SpawnItselfStart(int side, Vector3 v3, bool defaultScale)
+    public void SpawnItselfStart(int side, Vector3 position, bool defaultScale)
     {
         // Only resets the scale when asked. The parameterless overload keeps the scale set in the
         // scene.
         if(defaultScale)
             transform.localScale = Vector3.one;
 
-        StartCoroutine(Spawn(side, v3));
+        StartCoroutine(Spawn(side, position));
     }
     /// <summary>
     /// Спавнит юнита по определенному пути.
     /// </summary>
     /// <param name="side"> сторона юнита</param>
-    /// <param name="v3">Позиция юнита</param>
+    /// <param name="position">Позиция юнита</param>
     /// <param name="path">Путь юнита</param>
-    public virtual void SpawnItselfStart(int side, Vector3 v3, Path path)
+    public virtual void SpawnItselfStart(int side, Vector3 position, Path path)
     {
         // StartCoroutine runs Spawn synchronously up to its first yield, so components are already
         // looked up when the path is assigned below.
-        SpawnItselfStart(side, v3, true);
+        SpawnItselfStart(side, position, true);
         if (myMovement != null)
             myMovement.SetPath = path;
     }
@@ -527,9 +527,9 @@ public class Base : MonoBehaviour, IBaseControl, IBaseInfo
     /// Корутина для спавна юнита.
     /// </summary>
     /// <param name="side"> сторона юнита.</param>
-    /// <param name="v3">Позиция юнита</param>
+    /// <param name="position">Позиция юнита</param>
     /// <returns></returns>
-    protected virtual IEnumerator Spawn(int side, Vector3 v3)
+    protected virtual IEnumerator Spawn(int side, Vector3 position)
     {
         // Lookups are repeated because fields may still be null here. Existing references are
         // kept.
@@ -552,7 +552,7 @@ public class Base : MonoBehaviour, IBaseControl, IBaseInfo
         // Removal happens only on the paths that reach those methods.
         Messenger<int>.AddListener("Game_End", OnGameEnd);
         Messenger<GameResultEnum, int>.AddListener("Game_Result", OnGameResult);
-        MoveToNavmeshHeight(v3);
+        MoveToNavmeshHeight(position);
 
 
         NavMeshAgent agent = gameObject.GetComponent<NavMeshAgent>();
@@ -583,8 +583,8 @@ public class Base : MonoBehaviour, IBaseControl, IBaseInfo
     /// <summary>
     /// Помещает юнит на ближайчий NavMesh. В базовом классе ничего не делает.
     /// </summary>
-    /// <param name="v3">Позиция юнита.</param>
-    protected virtual void MoveToNavmeshHeight(Vector3 v3)
+    /// <param name="position">Позиция юнита.</param>
+    protected virtual void MoveToNavmeshHeight(Vector3 position)
     {
     }
     #endregion

@@ -114,9 +114,9 @@ public class TowerBase : Base
     /// The tower needs no spawn animation: it starts working a frame after it is placed, when Start
     /// has subscribed its components.
     /// </summary>
-    protected override IEnumerator Spawn(int side, Vector3 v3)
+    protected override IEnumerator Spawn(int side, Vector3 position)
     {
-        IEnumerator spawn = base.Spawn(side, v3);
+        IEnumerator spawn = base.Spawn(side, position);
         while (spawn.MoveNext())
             yield return spawn.Current;
         yield return null;
