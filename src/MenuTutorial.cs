@@ -137,7 +137,7 @@ public class MenuTutorial : MonoBehaviour
 		Messenger<WindowType, bool>.AddListener("window_open", OnWindowOpened);
 		Messenger<ModulePrototype>.AddListener("add_module_prototype", OnAddPrototype);
 		Messenger<Prototype, Upgrade>.AddListener("add_upgrade_to_prototype", OnUpgradeAdded);
-		Messenger.AddListener("CLOSE_PROTOTYPE", HelperFunc);
+		Messenger.AddListener("CLOSE_PROTOTYPE", OnPrototypeClosed);
 	}
 
 	private void OnUpgradeAdded(Prototype prototype, Upgrade upgrade)
@@ -145,7 +145,7 @@ public class MenuTutorial : MonoBehaviour
 		ShowedUpgrade = true;
 	}
 
-	private void OnAddPrototype(ModulePrototype obj)
+	private void OnAddPrototype(ModulePrototype prototype)
 	{
 		// Runs only for the first module prototype ever added, because OnModuleBuy sets HasModes.
 		if (!HasModes)
@@ -158,7 +158,7 @@ public class MenuTutorial : MonoBehaviour
 	/// Called when the prototype view closes; the basis hint reappears until element, upgrade and
 	/// module have all been used once.
 	/// </summary>
-	private void HelperFunc()
+	private void OnPrototypeClosed()
 	{
 		HideAll();
 		if (!ShowedElement || !ShowedUpgrade || !ShowedModule)
@@ -189,7 +189,7 @@ public class MenuTutorial : MonoBehaviour
 	{
 	}
 
-	private void OnElementSelected(Element obj)
+	private void OnElementSelected(Element element)
 	{
 		ShowedElement = true;
 	}
@@ -231,8 +231,7 @@ public class MenuTutorial : MonoBehaviour
 			{
 				// The element hint appears only when the inventory holds at least one element; a
 				// null list counts as empty.
-				int? num = InventoryHolder.Link.inventoryElements?.Count;
-				if (num.HasValue && num.GetValueOrDefault() > 0)
+				if (InventoryHolder.Link.inventoryElements?.Count > 0)
 				{
 					HideElementTooltip = TutorialPresenter.Link?.ShowTooltip(UIWidget.Pivot.Bottom, ElementTooltip, ScriptLocalization.Get("tooltip/tooltip_upgrade_basis"), 30, pause: true);
 				}
@@ -274,6 +273,6 @@ public class MenuTutorial : MonoBehaviour
 		Messenger<WindowType, bool>.RemoveListener("window_open", OnWindowOpened);
 		Messenger<ModulePrototype>.RemoveListener("add_module_prototype", OnAddPrototype);
 		Messenger<Prototype, Upgrade>.RemoveListener("add_upgrade_to_prototype", OnUpgradeAdded);
-		Messenger.RemoveListener("CLOSE_PROTOTYPE", HelperFunc);
+		Messenger.RemoveListener("CLOSE_PROTOTYPE", OnPrototypeClosed);
 	}
 }
