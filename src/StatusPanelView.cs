@@ -25,9 +25,9 @@ public class StatusPanelView : MonoBehaviour
     private GameObject admobObj;
     [SerializeField]
     private UILabel countReward;
-    private bool isloading;
+    private bool isAdLoaded;
     private bool timeComlite;
-    private int temp;
+    private int rewardGold;
 
     [SerializeField]
     private GameObject DescriptionObject;
@@ -72,7 +72,7 @@ public class StatusPanelView : MonoBehaviour
     void Update()
     {
         // The offer button is hidden whenever no ad is loaded.
-        if (admobObj.activeInHierarchy && !isloading)
+        if (admobObj.activeInHierarchy && !isAdLoaded)
         {
             admobObj.SetActive(false);
         }
@@ -86,7 +86,7 @@ public class StatusPanelView : MonoBehaviour
 				timeComlite = true;
 			}
 		}
-		if (isloading)
+		if (isAdLoaded)
         {
             if (timeComlite)
             {
@@ -98,8 +98,8 @@ public class StatusPanelView : MonoBehaviour
 						timeComlite = false;
                         // The reward is fixed here, when the offer appears; e.g. 150 gold last
                         // mission times 2 gives +300.
-                        temp = rewardFactor * MissionManager.Link.GetGoldOnLastMissionComlite();
-						countReward.text = "+" + temp;
+                        rewardGold = rewardFactor * MissionManager.Link.GetGoldOnLastMissionComlite();
+						countReward.text = "+" + rewardGold;
 						admobObj.SetActive (true);
 					}
                 }
@@ -162,7 +162,7 @@ public class StatusPanelView : MonoBehaviour
     /// </summary>
     public void ShowAdmob()
     {
-		if (isloading) 
+		if (isAdLoaded) 
 		{
 			rewardBasedVideoAd.Show ();
 		}
@@ -179,21 +179,21 @@ public class StatusPanelView : MonoBehaviour
 	public void OnAdLoaded (object sender , EventArgs args)
     {
         Debug.LogError("OnAdLoaded");
-        isloading = true;
+        isAdLoaded = true;
 	}
 	public void OnAdRewarded(object sender, EventArgs args)
     {
 		// The gold is granted half a second later through a coroutine rather than from inside the
 		// ad callback.
-		StartCoroutine(enumer());
+		StartCoroutine(AddRewardGold());
 	}
 
-    private IEnumerator enumer()
+    private IEnumerator AddRewardGold()
     {
         yield return new WaitForSeconds(0.5f);
-        isloading = false;
+        isAdLoaded = false;
         // The shown ad is used up; the next offer needs a new one.
         LoadReward();
-        Messenger<int, ResourceOrigin>.Broadcast("add_gold_event", temp, ResourceOrigin.Advertised, MessengerMode.DONT_REQUIRE_LISTENER);
+        Messenger<int, ResourceOrigin>.Broadcast("add_gold_event", rewardGold, ResourceOrigin.Advertised, MessengerMode.DONT_REQUIRE_LISTENER);
     }
 }
