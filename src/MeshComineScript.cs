@@ -87,17 +87,17 @@ public class MeshComineScript : MonoBehaviour {
             wallmesh.CombineMeshes(wallCombines, true, true, true);
             WallsCombinedMeshFilter.mesh = wallmesh;
 
-            var mesh1 = new Mesh();
-            mesh1.CombineMeshes(groundCombines, true, true, true);
-            GroundCombinedMeshFilter.sharedMesh = mesh1;
+            var groundMesh = new Mesh();
+            groundMesh.CombineMeshes(groundCombines, true, true, true);
+            GroundCombinedMeshFilter.sharedMesh = groundMesh;
             
-            var mesh2 = new Mesh();
+            var groundNonMesh = new Mesh();
             // Passing false keeps one submesh per source mesh; the pieces keep their placement.
-            mesh2.CombineMeshes(groundNonCombines, false, true, true);
-            GroundNonCombinedMeshFilter.mesh = mesh2;
+            groundNonMesh.CombineMeshes(groundNonCombines, false, true, true);
+            GroundNonCombinedMeshFilter.mesh = groundNonMesh;
 
             CombineInstance[] walls       = new CombineInstance[2];
-            walls[0].mesh      = mesh1;
+            walls[0].mesh      = groundMesh;
             walls[0].transform = transform.localToWorldMatrix;
 
             walls[1].mesh      = wallmesh;
