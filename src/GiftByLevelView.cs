@@ -92,7 +92,7 @@ public class GiftByLevelView : PanelView
 	private bool showhelpMessage;
 	private bool showUpdateMessage;
 
-	private readonly string up = "updateVersion";
+	private readonly string updateVersionKey = "updateVersion";
 
 	private List<ModulePrototype> listModules = new List<ModulePrototype>();
 	private List<Element> listElements = new List<Element>();
@@ -201,7 +201,7 @@ public class GiftByLevelView : PanelView
 
 	public bool checkUpdate()
 	{
-		string updateVersion = PlayerPrefs.GetString (up, "1");
+		string updateVersion = PlayerPrefs.GetString (updateVersionKey, "1");
 		return updateVersion != "1" && updateVersion != updateVersionFild;
 	}
 
@@ -215,7 +215,7 @@ public class GiftByLevelView : PanelView
 		listElements.Clear();
 		listBasis.Clear();
 		plotResultList.Clear();
-		string updateVersion = PlayerPrefs.GetString (up, "1");
+		string updateVersion = PlayerPrefs.GetString (updateVersionKey, "1");
 		// Only a stored version other than "1" that differs from the current one earns the bonus.
 		// A fresh install reads the default "1" and gets none.
 		if (updateVersion != "1" && updateVersion != updateVersionFild) 
@@ -226,7 +226,7 @@ public class GiftByLevelView : PanelView
 		// Storing the current version means the bonus appears once per version.
 		if (updateVersion != updateVersionFild) 
 		{
-			PlayerPrefs.SetString (up, updateVersionFild);
+			PlayerPrefs.SetString (updateVersionKey, updateVersionFild);
 			PlayerPrefs.Save ();
 		}
 
