@@ -218,11 +218,11 @@ public class DataHolder: MonoBehaviour
             {
                 Debug.LogWarning("Error in Serialization-deserialization trying to do it old way " + ex);
                 var xmlSerializer = new XmlSerializer(typeof(PrototypeData));
-                string dd = clearStart ? string.Empty : PlayerPrefs.GetString(Prototype_key + "_" + i);
+                string xmlData = clearStart ? string.Empty : PlayerPrefs.GetString(Prototype_key + "_" + i);
                 PrototypeData pData = new PrototypeData();
-                if (dd.Length > 0)
+                if (xmlData.Length > 0)
                 {
-                    using (var textReader = new StringReader(dd))
+                    using (var textReader = new StringReader(xmlData))
                     {
                         pData = xmlSerializer.Deserialize(textReader) as PrototypeData;
                     }
