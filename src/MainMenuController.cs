@@ -30,7 +30,7 @@ public class MainMenuController : MonoBehaviour
 
 	private PanelView activPanel;
 	private List<PANEL_TYPE> lastActivPanel = new List<PANEL_TYPE> ();
-	private PanelView lastTmp;
+	private PanelView previousPanel;
         
 	[SerializeField]
 	private int testLevel = 10;
@@ -136,9 +136,9 @@ public class MainMenuController : MonoBehaviour
 			break;
 		}
 
-		if (lastTmp == null)
+		if (previousPanel == null)
 		{
-			lastTmp = missionPanel;
+			previousPanel = missionPanel;
 		}
 
 		CurrentPanel = type;
@@ -147,7 +147,7 @@ public class MainMenuController : MonoBehaviour
 		{
 			lastActivPanel.Add (CurrentPanel);
 		}
-		lastTmp = activPanel;
+		previousPanel = activPanel;
 		switch (CurrentPanel)
 		{
 		case PANEL_TYPE.MISSION:
