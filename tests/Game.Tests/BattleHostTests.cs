@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// The battle scene through the host (job J15/J16): a mission started as the menu starts it
+    /// The battle scene through the host: a mission started as the menu starts it
     /// announces its waves, and its units spawn and walk the path.
     /// </summary>
     public class BattleHostTests

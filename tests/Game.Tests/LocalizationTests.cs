@@ -6,7 +6,7 @@ using Xunit;
 
 namespace Game.Tests {
   /// <summary>
-  /// Localization (job J25), through the Samples scene: texts from the terms file in the current
+  /// Localization, through the Samples scene: texts from the terms file in the current
   /// language in its Localize labels, the ways to switch the language, LocalizedString, global
   /// parameters, the localize callback, the bundle manager, SimpleButton and the two coroutine managers.
   /// </summary>

@@ -13,7 +13,7 @@ using Xunit;
 namespace Game.Tests
 {
     /// <summary>
-    /// Module rules (job J7): each family's CalculateEffects (description, relationships, effect),
+    /// Module rules: each family's CalculateEffects (description, relationships, effect),
     /// SumEffects, the shared bonus and cost rules, LevelUp.
     /// </summary>
     public class ModuleRulesTests

@@ -6,7 +6,7 @@ using Xunit;
 namespace Game.Tests {
   /// <summary>
   /// Scene decorations (the battle scene's), list items, test-scene scripts and the mesh combiner
-  /// (the Samples scene's), job J26: each driven through the host in the scene that holds it.
+  /// (the Samples scene's): each driven through the host in the scene that holds it.
   /// </summary>
   public class SceneComponentTests {
     public SceneComponentTests() { TestHost.Fresh("scene_components_"); }

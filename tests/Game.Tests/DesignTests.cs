@@ -1,12 +1,12 @@
 using UnityEngine;
 using Xunit;
 
-/// <summary>Tower designs through the host's menu: overview and basis upgrades (J5), module slots
-/// and elements (J5), the module interaction window (J6), each change kept over a restart.</summary>
+/// <summary>Tower designs through the host's menu: overview and basis upgrades, module slots
+/// and elements, the module interaction window, each change kept over a restart.</summary>
 [Collection("Host")]
-public class DesignJobsTests {
-  public DesignJobsTests() {
-    TestHost.Fresh("design-jobs-");
+public class DesignTests {
+  public DesignTests() {
+    TestHost.Fresh("design-tests-");
   }
 
   /// <summary>A returning player (gifts taken) with gold, modules and elements, handed over by the
@@ -44,7 +44,7 @@ public class DesignJobsTests {
   }
 
   [Fact]
-  public void J5_OverviewBlocksEmptyDesigns_UpgradeSpendsGoldAndIsKept() {
+  public void OverviewBlocksEmptyDesigns_UpgradeSpendsGoldAndIsKept() {
     StartWith(500, new string[0]);
     Host.Execute("call PrototypeConfigure ClosePrototypeConfigure");
     string overview = Host.Execute("show PrototypePanel");
@@ -75,7 +75,7 @@ public class DesignJobsTests {
   }
 
   [Fact]
-  public void J5_UpgradeOrModuleLevelUpWithoutEnoughGold_OffersTheShopAndChangesNothing() {
+  public void UpgradeOrModuleLevelUpWithoutEnoughGold_OffersTheShopAndChangesNothing() {
     StartWith(50, new[] { "DamageUp_1" });
     Host.Execute("call UpgradePanel BuyUpgrade 1");
     Assert.Contains("Not enough gold", Host.Execute("show ConfirmWindow"));
@@ -92,7 +92,7 @@ public class DesignJobsTests {
   }
 
   [Fact]
-  public void J5_ModulesFittedLevelledAndCleared_InventorySorted_KeptOverRestart() {
+  public void ModulesFittedLevelledAndCleared_InventorySorted_KeptOverRestart() {
     StartWith(1000, new[] { "RangeUp_1", "CriticalStrike_1", "DamageUp_1", "DamageUp_4", "AttackSpeedUp_1" });
     Host.Execute("click Slot1");
     string cells = Host.Execute("show InventoryGrid");
@@ -127,7 +127,7 @@ public class DesignJobsTests {
   }
 
   [Fact]
-  public void J5_ElementSwapReturnsTheOldOne_RefusedSwapsChangeNothing() {
+  public void ElementSwapReturnsTheOldOne_RefusedSwapsChangeNothing() {
     StartWith(0, new string[0], "Fire", "Water");
     Host.Execute("call PrototypeConfigure OnElementClick");
     string view = Host.Execute("show SelectElementView");
@@ -158,7 +158,7 @@ public class DesignJobsTests {
   }
 
   [Fact]
-  public void J6_InfoShowsTheSetsLines_AndTheOtherSlotsShowTheCombinations() {
+  public void InfoShowsTheSetsLines_AndTheOtherSlotsShowTheCombinations() {
     StartWith(0, new[] { "CriticalStrike_2", "DamageUp_1", "CriticalStrike_1" });
     // No slot chosen yet: nothing to show.
     Host.Execute("call PrototypeConfigure InfoClick");
@@ -187,7 +187,7 @@ public class DesignJobsTests {
   }
 
   [Fact]
-  public void J6_AChanceShowsAsAPercent() {
+  public void AChanceShowsAsAPercent() {
     StartWith(0, new[] { "StunOnHit_1" });
     Fit("Slot1", 1);
     Host.Execute("call PrototypeConfigure InfoClick");

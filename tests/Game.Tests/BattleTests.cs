@@ -7,15 +7,15 @@ using Xunit;
 using static TestHost;
 
 /// <summary>
-/// The battle jobs J15-J17 and J21-J23 played through the host: a mission started from the menu,
+/// The battle played through the host: a mission started from the menu,
 /// its waves, units and souls, the end of the battle, the speed buttons and the first battle's help.
 /// Units are killed through their own targets (no towers here).
 /// </summary>
 [Collection("Host")]
-public class BattleJobsTests {
-  public BattleJobsTests() {
+public class BattleTests {
+  public BattleTests() {
     CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-    TestHost.Fresh("battle-jobs-");
+    TestHost.Fresh("battle-tests-");
   }
 
   /// <summary>Starts the mission from the menu; the first level's help window is closed.</summary>

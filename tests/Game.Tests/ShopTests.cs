@@ -6,12 +6,12 @@ using UnityEngine.SocialPlatforms;
 using Xunit;
 using static TestHost;
 
-/// <summary>J8-J13 through the menu scene: module shop, real-money shop, skills, status bar and ads,
+/// <summary>Through the menu scene: module shop, real-money shop, skills, status bar and ads,
 /// achievements, menu tutorial.</summary>
 [Collection("Host")]
-public class ShopJobsTests {
-  public ShopJobsTests() {
-    TestHost.Fresh("shop-jobs-");
+public class ShopTests {
+  public ShopTests() {
+    TestHost.Fresh("shop-tests-");
   }
 
   /// <summary>A returning player's save: currencies, completed missions (their gifts taken), opened shop modules.</summary>

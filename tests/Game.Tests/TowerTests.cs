@@ -6,14 +6,14 @@ using Xunit;
 using static TestHost;
 
 /// <summary>
-/// Towers in the battle scene through the host (J18 building, J19 fighting with modules, J20 the
-/// tower panel, J24 the shield generator) and the rules they rest on.
+/// Towers in the battle scene through the host (building, fighting with modules, the
+/// tower panel, the shield generator) and the rules they rest on.
 /// </summary>
 [Collection("Host")]
-public class TowerJobsTests {
-  public TowerJobsTests() {
+public class TowerTests {
+  public TowerTests() {
     CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
-    TestHost.Fresh("tower-jobs-");
+    TestHost.Fresh("tower-tests-");
   }
 
   /// <summary>Design slot 0 gets the element and modules, then mission index `mission` starts.</summary>

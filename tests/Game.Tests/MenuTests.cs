@@ -5,12 +5,12 @@ using UnityEngine.SceneManagement;
 using Xunit;
 using static TestHost;
 
-/// <summary>Menu jobs through the host: start and save (J1), panel navigation (J2), gifts and
-/// story (J3), missions (J4), the loading view (J14).</summary>
+/// <summary>The menu through the host: start and save, panel navigation, gifts and
+/// story, missions, the loading view.</summary>
 [Collection("Host")]
-public class MenuJobsTests {
-  public MenuJobsTests() {
-    TestHost.Fresh("menu-jobs-");
+public class MenuTests {
+  public MenuTests() {
+    TestHost.Fresh("menu-tests-");
   }
 
   /// <summary>Clicks through the gift panel until it closes or the first level loads; returns every
@@ -34,7 +34,7 @@ public class MenuJobsTests {
   }
 
   [Fact]
-  public void J1_LaterStartLoadsTheSaveAndDuplicateSingletonsGo() {
+  public void LaterStartLoadsTheSaveAndDuplicateSingletonsGo() {
     Host.Start();
     ClickThroughGifts();
     Host.Execute("wait 1.5");
@@ -68,7 +68,7 @@ public class MenuJobsTests {
   }
 
   [Fact]
-  public void J1_OldXmlDesignsAndInventoryAreReadAndResavedAsJson() {
+  public void OldXmlDesignsAndInventoryAreReadAndResavedAsJson() {
     PlayerPrefs.SetInt("clear_start", 0);
     PlayerPrefs.SetInt("level_gift_gotten", 0);
     PlayerPrefs.SetString("prototype_data_2", Xml("<MyBasis>Rocket</MyBasis>", "Fire", "<string>DamageUp_2</string><string></string><string>RangeUp_1</string>"));
@@ -94,7 +94,7 @@ public class MenuJobsTests {
   }
 
   [Fact]
-  public void J1_EmptySaveOfALaterStartKeepsTheSceneDesigns() {
+  public void EmptySaveOfALaterStartKeepsTheSceneDesigns() {
     PlayerPrefs.SetInt("clear_start", 0);
     PlayerPrefs.SetInt("level_gift_gotten", 0);
 
@@ -107,7 +107,7 @@ public class MenuJobsTests {
   }
 
   [Fact]
-  public void J2_PanelsSwitchAndGoBackThroughTheHistory() {
+  public void PanelsSwitchAndGoBackThroughTheHistory() {
     PlayerPrefs.SetInt("level_gift_gotten", 0);
     Host.Start();
     // The panels open under UI Root (depth 1 of the screen), the status bar left out.
@@ -135,7 +135,7 @@ public class MenuJobsTests {
   }
 
   [Fact]
-  public void J3_FirstStartShowsTheStartMessageAndLeadsIntoTheFirstMission() {
+  public void FirstStartShowsTheStartMessageAndLeadsIntoTheFirstMission() {
     Host.Start();
     string screens = ClickThroughGifts();
 
@@ -156,7 +156,7 @@ public class MenuJobsTests {
   [InlineData(0, 1, 4, "Rocket", true)]
   [InlineData(0, 2, 8, "Rocket,Mortar", false)]
   [InlineData(2, 4, 8, "Gauss,Disruptor", false)]
-  public void J3_CompletedMissionsGrantTheirGiftsOneScreenPerClick(int gotten, int completed, int modules, string bases, bool help) {
+  public void CompletedMissionsGrantTheirGiftsOneScreenPerClick(int gotten, int completed, int modules, string bases, bool help) {
     PlayerPrefs.SetInt("clear_start", 0);
     PlayerPrefs.SetInt("level_gift_gotten", gotten);
     PlayerPrefs.SetInt("mission_complite_count", completed);
@@ -176,7 +176,7 @@ public class MenuJobsTests {
   }
 
   [Fact]
-  public void J3_UpdateBonusShowsOnceAndGrantsCrystals() {
+  public void UpdateBonusShowsOnceAndGrantsCrystals() {
     // A returning player (one mission done, its gifts taken) whose save is of an older version.
     PlayerPrefs.SetInt("clear_start", 0);
     PlayerPrefs.SetInt("mission_complite_count", 1);
@@ -195,7 +195,7 @@ public class MenuJobsTests {
   [Theory]
   [InlineData(false, 1)]
   [InlineData(true, 2)]
-  public void J3_ExtraDialogueShowsOnceOrEveryTime(bool repeat, int times) {
+  public void ExtraDialogueShowsOnceOrEveryTime(bool repeat, int times) {
     // Nothing in the game sends check_show_dop_plot; it is broadcast here.
     PlayerPrefs.SetInt("level_gift_gotten", 0);
     Host.Start();
@@ -214,7 +214,7 @@ public class MenuJobsTests {
   }
 
   [Fact]
-  public void J4_MissionPanelListsOpenedMissionsAndStartsOne() {
+  public void MissionPanelListsOpenedMissionsAndStartsOne() {
     PlayerPrefs.SetInt("level_gift_gotten", 1);
     PlayerPrefs.SetInt("mission_complite_count", 1);
     PlayerPrefs.SetInt("mission_stars_0", 2);
@@ -235,7 +235,7 @@ public class MenuJobsTests {
   }
 
   [Fact]
-  public void J4_SetPlayerDataOpensEveryMission() {
+  public void SetPlayerDataOpensEveryMission() {
     PlayerPrefs.SetInt("level_gift_gotten", 0);
     Host.Start();
     Host.Execute("call MissionManager SetData");
@@ -248,7 +248,7 @@ public class MenuJobsTests {
   }
 
   [Fact]
-  public void J14_LoadingViewShowsATipWhileTheLevelLoads() {
+  public void LoadingViewShowsATipWhileTheLevelLoads() {
     PlayerPrefs.SetInt("level_gift_gotten", 0);
     Host.Start();
     Assert.DoesNotContain("LoadingPanel", Host.Execute("show"));
