@@ -11,7 +11,7 @@ using UnityEngine.AI;
 public static class BattleScene
 {
   /// <summary>Layer of the units' colliders: the towers search mask 512.</summary>
-  const int UnitLayer = 9;
+  public const int UnitLayer = 9;
 
   static readonly Vector3 EntrancePos = new Vector3(0, 0, 40);
   /// <summary>Units come out behind the entrance zone (the spawner zone makes them attackable on the way in);
@@ -44,7 +44,7 @@ public static class BattleScene
     cam.transform.position = new Vector3(0, 40, -10);
     Kit.Add<Camera>(cam);
 
-    GameObject unitsMap = Kit.Go("UnitsMap", world);
+    Kit.Go("UnitsMap", world);
 
     GameObject entrance = Kit.Go("Entrance", world);
     entrance.transform.position = EntrancePos;
@@ -83,7 +83,7 @@ public static class BattleScene
     for (int i = 0; i < souls; i++)
       BuildSoul(core, i, souls);
 
-    GameObject firstArea = BuildDropAreas(world, points);
+    GameObject firstArea = BuildDropAreas(world);
     BuildDecorations(world);
 
     // ---- prefabs (kept under an inactive root, as assets are) ----
@@ -160,7 +160,7 @@ public static class BattleScene
   /// <summary>
   /// Drop areas beside the path; each locks a grid point of its own. A path blocker sits on the path.
   /// </summary>
-  static GameObject BuildDropAreas(GameObject world, List<PathPoint> points)
+  static GameObject BuildDropAreas(GameObject world)
   {
     GameObject zones = Kit.Go("DropAreas", world);
     Vector3[] places = {

@@ -131,7 +131,7 @@ public static class SamplesScene {
     GameObject meleeVisual = Kit.Go("MeleeVisual", melee);
     Kit.Add<BasicMeleeVisual>(meleeVisual, new { myAnimator = Kit.Add<Animator>(meleeVisual) });
     GameObject enemy = At("Enemy", world, -18);
-    enemy.layer = 9;
+    enemy.layer = BattleScene.UnitLayer;
     Kit.Add<SphereCollider>(enemy);
     return Kit.Add<BasicTarget>(enemy, new { Side = 1 });
   }
