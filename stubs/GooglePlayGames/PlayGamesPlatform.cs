@@ -28,7 +28,7 @@ namespace GooglePlayGames {
         Debug.LogWarning("PlayGamesPlatform already initialized. Ignoring this call.");
         return;
       }
-      PlayGamesPlatform unused = Instance;
+      _ = Instance;
     }
 
     /// <summary>Sets Social.Active to the platform and returns it.</summary>

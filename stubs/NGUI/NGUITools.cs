@@ -8,7 +8,7 @@ public static class NGUITools {
   /// parent's layer; returns the new object.
   /// </summary>
   public static GameObject AddChild(GameObject parent, GameObject prefab) {
-    GameObject go = UnityEngine.Object.Instantiate(prefab) as GameObject;
+    GameObject go = UnityEngine.Object.Instantiate(prefab);
     if (go != null && parent != null) {
       Transform t = go.transform;
       t.parent = parent.transform;

@@ -7,7 +7,6 @@ namespace UnityEngine {
   /// <summary>Keeps the running coroutines and resumes them at the right phase of the frame.</summary>
   internal static class CoreCoroutines {
     internal static readonly List<Coroutine> running = new List<Coroutine>();
-    private const int WaitNone = 0;
 
     internal static Coroutine Start(MonoBehaviour owner, IEnumerator routine) {
       Coroutine co = new Coroutine();

@@ -146,7 +146,7 @@ namespace UnityEngine {
         rt.localScale = srcGo.transform.lossyScale;
       }
       root.RefreshTree();
-      return ReferenceEquals(srcComp, null) ? (Object)root : map[srcComp];
+      return ReferenceEquals(srcComp, null) ? root : map[srcComp];
     }
 
     private static GameObject Shell(GameObject src, Dictionary<Object, Object> map, List<Component> pairs) {

@@ -81,7 +81,7 @@ namespace UnityEngine {
         if (double.IsNaN(d) || double.IsInfinity(d)) w.WriteStringValue(d.ToString(CultureInfo.InvariantCulture)); else w.WriteNumberValue(d);
         return;
       }
-      if (t == typeof(char)) { w.WriteNumberValue((int)(char)v); return; }
+      if (t == typeof(char)) { w.WriteNumberValue((char)v); return; }
       if (t.IsPrimitive) {
         if (t == typeof(ulong)) w.WriteNumberValue((ulong)v); else w.WriteNumberValue(Convert.ToInt64(v, CultureInfo.InvariantCulture));
         return;

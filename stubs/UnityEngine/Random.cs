@@ -6,7 +6,6 @@ namespace UnityEngine {
   public static class Random {
     public const int DefaultSeed = 12345;
     static System.Random rng = new System.Random(DefaultSeed);
-    static int currentSeed = DefaultSeed;
 
     static Random() {
       Engine.Resetting += () => InitState(DefaultSeed);
@@ -14,7 +13,6 @@ namespace UnityEngine {
 
     /// <summary>Restarts the sequence from the given seed.</summary>
     public static void InitState(int seed) {
-      currentSeed = seed;
       rng = new System.Random(seed);
     }
 
