@@ -1,4 +1,4 @@
-// The Samples scene ("Samples", the build index after the levels): the first commit's I2 Localization
+// The Samples scene ("Samples", the build index after the levels): the game's I2 Localization
 // samples, list items and test-scene scripts, each on objects as its code expects, so that the host's
 // commands drive them. Art is blank: named objects, empty widgets, one-triangle meshes.
 using I2.Loc;
