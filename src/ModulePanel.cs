@@ -111,15 +111,15 @@ public class ModulePanel : PanelView
         {
             LevelLabel.text = I2.Loc.ScriptLocalization.Get("level") + " " + item.module.level;
             shortDescription.text = I2.Loc.ScriptLocalization.Get("modules/module_description_" + item.module.SpriteName);
-            var tt = I2.Loc.ScriptLocalization.Get("modules/module_advanced_description_" + item.module.SpriteName);
+            var advancedDescription = I2.Loc.ScriptLocalization.Get("modules/module_advanced_description_" + item.module.SpriteName);
             // Turns the literal backslash-n in localized text into real line breaks.
-            if (!string.IsNullOrEmpty(tt)) tt = tt.Replace("\\n", "\n");
+            if (!string.IsNullOrEmpty(advancedDescription)) advancedDescription = advancedDescription.Replace("\\n", "\n");
             // These two module types get no cost-factor line; for the rest, an AddOnCost of 0.25
             // shows as 25%.
             if (item.module is LevelUp || (item.module is CostDecrease))
-                dataLabel.text = tt;
+                dataLabel.text = advancedDescription;
             else
-                dataLabel.text = tt + "\n" + I2.Loc.ScriptLocalization.Get("modules/module_title_cost_factor") + " [ff6666]" + item.module.AddOnCost * 100 + "%[-]";
+                dataLabel.text = advancedDescription + "\n" + I2.Loc.ScriptLocalization.Get("modules/module_title_cost_factor") + " [ff6666]" + item.module.AddOnCost * 100 + "%[-]";
 
             titleLabel.text = I2.Loc.ScriptLocalization.Get("modules/module_title_" + item.module.SpriteName);
             descriptionLabel.text = I2.Loc.ScriptLocalization.Get("modules/module_description_" + item.module.SpriteName);

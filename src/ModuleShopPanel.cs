@@ -145,13 +145,13 @@ public class ModuleShopPanel : PanelView
         titleLabel.text = I2.Loc.ScriptLocalization.Get("modules/module_title_" + module.SpriteName);
         descriptionLabel.text = I2.Loc.ScriptLocalization.Get("modules/module_description_" + module.SpriteName);
 
-        var tt = I2.Loc.ScriptLocalization.Get("modules/module_advanced_description_" + module.SpriteName);
-        if (!string.IsNullOrEmpty(tt)) 
-            tt = tt.Replace("\\n", "\n");
+        var advancedDescription = I2.Loc.ScriptLocalization.Get("modules/module_advanced_description_" + module.SpriteName);
+        if (!string.IsNullOrEmpty(advancedDescription)) 
+            advancedDescription = advancedDescription.Replace("\\n", "\n");
         if (module is LevelUp || (module is CostDecrease))
-            additionalDescriptionLabel.text = tt;
+            additionalDescriptionLabel.text = advancedDescription;
         else
-            additionalDescriptionLabel.text = tt + "\n" +  I2.Loc.ScriptLocalization.Get("modules/module_title_cost_factor") + " [ff6666]" + module.AddOnCost * 100 + "%[-]";
+            additionalDescriptionLabel.text = advancedDescription + "\n" +  I2.Loc.ScriptLocalization.Get("modules/module_title_cost_factor") + " [ff6666]" + module.AddOnCost * 100 + "%[-]";
 
         costLabel.text = MyAssetStaticManager.GetModuleCost(saveModule.SpriteName).ToString();
         buyButton.spriteName = InventoryHolder.Link.CanSpendCrystal(MyAssetStaticManager.GetModuleCost(saveModule.SpriteName)) ? "button_active" : "button_inactive";
@@ -159,10 +159,10 @@ public class ModuleShopPanel : PanelView
 
         // The module is added to this list so it counts among the partners when combinations are
         // worked out.
-        var mm = ScriptableObjectDatabase.GetModuleByLevelS(1);
-        mm.Add(module);
+        var partners = ScriptableObjectDatabase.GetModuleByLevelS(1);
+        partners.Add(module);
 
-        mrv.SetRelationships(MyAssetStaticManager.Link.GetModuleCompound(module, mm));
+        mrv.SetRelationships(MyAssetStaticManager.Link.GetModuleCompound(module, partners));
         
     }
 
